@@ -31,7 +31,7 @@ namespace VelreRia
         /// Strips null padding from both ends of a fixed-size native buffer; nulls inside the text
         /// are kept. A null array throws.
         /// </summary>
-        public static string GetStrFromCharArray(char[] ca)
+        public static string GetStrFromCharArray(this char[] ca)
         {
             String s = new String(ca);
             s = s.TrimStart('\0');
