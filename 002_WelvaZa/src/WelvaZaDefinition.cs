@@ -22,7 +22,6 @@ using log4net.Appender;
 using log4net.Layout;
 
 using VideoOS.Platform.Data;
-using VideoOS.Platform.ConfigurationItems;
 using WelvaZa.DataModel;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
@@ -321,8 +320,9 @@ namespace WelvaZa
                         {SecurityActions = securityActions, MapIconDictionary = iconServerDictionary, ContextMenu = _mapAlarm_Server_CM}
                 };
 
-                // This adds a new side panel on every Init. Close empties the list again.
-                _sidePanelPlugins.Add(new WelvaZa.Client.MIPPlugin1SidePanelPlugin());
+                // This adds a new side panel on every Init. Close empties the list again. Created in a
+                // lambda so that a runtime without WPF fails here, inside the try, and not on all of Init.
+                ((Action)(() => _sidePanelPlugins.Add(new WelvaZa.Client.MIPPlugin1SidePanelPlugin())))();
             }
             catch (Exception ex)
             {
@@ -503,11 +503,11 @@ namespace WelvaZa
 
         private UserControl _treeNodeInofUserControl;
         /// <summary>
-        /// Creates a new help page on every call and keeps only the most recent one in the field.
+        /// Creates a new settings page on every call and keeps only the most recent one in the field.
         /// </summary>
         public override UserControl GenerateUserControl()
         {
-            _treeNodeInofUserControl = new WelvaZa.Admin.HelpPage();
+            _treeNodeInofUserControl = new WelvaZa.Admin.GarnoTroUserConotrol();
             return _treeNodeInofUserControl;
         }
 

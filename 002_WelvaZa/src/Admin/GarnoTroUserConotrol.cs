@@ -127,7 +127,7 @@ namespace WelvaZa.Admin
             }
             catch (Exception ex)
             {
-                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "TransmitMessage failed. " + ex);
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "TransmitMessage failed. " + ex);
             }
         }
 
@@ -151,7 +151,7 @@ namespace WelvaZa.Admin
             }
             catch (Exception ex)
             {
-                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "[WelvaZaAdmin] CMD_RequestStatus to Background Failed. " + ex);
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[WelvaZaAdmin] CMD_RequestStatus to Background Failed. " + ex);
             }
         }
 
@@ -173,7 +173,7 @@ namespace WelvaZa.Admin
                 catch (Exception ex)
                 {
                     UpdateServerInterface_EventServerDown();
-                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "[WelvaZaAdmin] Request_LoadProject Failed. " + ex);
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[WelvaZaAdmin] Request_LoadProject Failed. " + ex);
                 }
             }
             else
@@ -199,7 +199,7 @@ namespace WelvaZa.Admin
                 catch (Exception ex)
                 {
                     UpdateServerInterface_EventServerDown();
-                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "[WelvaZaAdmin] Request_WriteProject Failed. " + ex);
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[WelvaZaAdmin] Request_WriteProject Failed. " + ex);
                 }
             }
             else
@@ -224,7 +224,7 @@ namespace WelvaZa.Admin
                 catch (Exception ex)
                 {
                     UpdateServerInterface_EventServerDown();
-                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "[WelvaZaAdmin] Admin_Setting_Request_SaveAndRestartGarnoTro Failed. " + ex);
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[WelvaZaAdmin] Admin_Setting_Request_SaveAndRestartGarnoTro Failed. " + ex);
                 }
             }
             else
@@ -248,7 +248,7 @@ namespace WelvaZa.Admin
                 {
 
                     UpdateServerInterface_EventServerDown();
-                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "[WelvaZaAdmin] Request_GetObbevoFieldConfiguration Failed. " + ex);
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[WelvaZaAdmin] Request_GetObbevoFieldConfiguration Failed. " + ex);
                 }
             }
             else
@@ -361,7 +361,7 @@ namespace WelvaZa.Admin
             }
             catch (Exception ex)
             {
-                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "[ObbevoNetUserControl] FillContent. Exception=" + ex);
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[ObbevoNetUserControl] FillContent. Exception=" + ex);
             }
         }
 
@@ -589,7 +589,7 @@ namespace WelvaZa.Admin
             }
             catch (Exception ex)
             {
-                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "[WelvaZaAdmin] Button_Save_Enable. Exception=" + ex);
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[WelvaZaAdmin] Button_Save_Enable. Exception=" + ex);
             }
         }
         private void UpdateUI_Button_Save_Enable(bool isEnabled)
@@ -606,7 +606,7 @@ namespace WelvaZa.Admin
             }
             catch (Exception ex)
             {
-                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "[WelvaZaAdmin] Button_Save_Enable. Exception=" + ex);
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[WelvaZaAdmin] Button_Save_Enable. Exception=" + ex);
             }
         }
         private delegate void Delegate_button_AlignOBBEVOConfiguration_Enabled(bool isEnabled);

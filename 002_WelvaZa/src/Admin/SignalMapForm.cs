@@ -160,7 +160,7 @@ namespace WelvaZa.Admin
             {
                 // The exception is logged and swallowed. The grid keeps whatever rows were added
                 // before the failure, which may be fewer than the 45 that ReadTable reads.
-                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Normal, "[SignalMap] LoadTabel failed." + ex);
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[SignalMap] LoadTabel failed." + ex);
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VideoOS.Platform.SDK.Proxy.Config;
 
 namespace WelvaZa.Background
 {

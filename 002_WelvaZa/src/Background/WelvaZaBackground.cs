@@ -389,7 +389,7 @@ namespace WelvaZa.Background
             if (!AppSettings.ENABLE_MESSAGE_COMMUNICATION)
                 return;
 
-            _timerViewDiagnostic.Interval = 10000;// 10sec = 10000msec
+            _timerViewDiagnostic.Interval = AppSettings.VIEW_DIAGNOSTIC_INTERVAL;
             _timerViewDiagnostic.Start();
             WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, string.Format("timerViewDiagnosti Started. Server View=[{0}]", systemItem.SystemView.ToString()));
         }
@@ -1116,17 +1116,17 @@ namespace WelvaZa.Background
 
             //-- Managed
             if (VELRERIALIB.GarnoTroAlarmChangeStateEv(sigType) ||
-                sigType == TObbevoSigType.OBBEVO_SIG_ZON_MODE ||       //10
-                sigType == TObbevoSigType.OBBEVO_SIG_ZON_SECLEV ||     //14
-                sigType == TObbevoSigType.OBBEVO_SIG_ZON_STATE         //12
+                sigType == TObbevoSigType.dstModeChange ||       //10
+                sigType == TObbevoSigType.dstSecLevChg ||     //14
+                sigType == TObbevoSigType.dstZoneSt         //12
                 ) {
                 if (VELRERIALIB.GarnoTroAlarmChangeStateEv(sigType))
                     WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(logMessage + ": Signal on ZoneId: " + zoneIdStr));
-                else if (sigType == TObbevoSigType.OBBEVO_SIG_ZON_MODE)
+                else if (sigType == TObbevoSigType.dstModeChange)
                     WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(logMessage + ": Mode change on Zone: " + zoneIdStr));
-                else if (sigType == TObbevoSigType.OBBEVO_SIG_ZON_SECLEV)
+                else if (sigType == TObbevoSigType.dstSecLevChg)
                     WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(logMessage + ": SecLevel change on Zone: " + zoneIdStr));
-                else if (sigType == TObbevoSigType.OBBEVO_SIG_ZON_STATE)
+                else if (sigType == TObbevoSigType.dstZoneSt)
                     WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(logMessage + ": State Zone: " + zoneIdStr));
 
                 ServerItemClass serverItem = systemItem.ServerItems.Where(x => x.Item_Server_Id == serverId).FirstOrDefault();
@@ -1171,10 +1171,10 @@ namespace WelvaZa.Background
                 //-- Whatchdog
                 switch (sigType)
                 {
-                    case TObbevoSigType.OBBEVO_SIG_COMM: //9
+                    case TObbevoSigType.dstCmdOut: //9
                         WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, string.Format(logMessage + ": Command Out for: " + zoneIdStr));
                         break;
-                    case TObbevoSigType.OBBEVO_SIG_CRES: //11
+                    case TObbevoSigType.dstResult: //11
                         WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, string.Format(logMessage + ": Command Result " + TObbevoConstants.Print((uint)garnoTroSignal.Result) + " for: " + zoneIdStr));
                         break;
                     default:
@@ -1264,10 +1264,10 @@ namespace WelvaZa.Background
                                         }
                                         else
                                         {
-                                            Admin_Server_Request_WriteProject request_WriteProjecTxmt = cmd as Admin_Server_Request_WriteProject;
-                                            if (request_WriteProjecTxmt != null)
+                                            Admin_Server_Request_WriteProject request_ServerWriteProjectTxm = cmd as Admin_Server_Request_WriteProject;
+                                            if (request_ServerWriteProjectTxm != null)
                                             {
-                                                SendToAdminServer_Response_WriteProject(request_WriteProjecTxmt);
+                                                SendToAdminServer_Response_WriteProject(request_ServerWriteProjectTxm);
                                             }
                                             else
                                             {

@@ -51,15 +51,15 @@ namespace WelvaZa.Client
         {
 	        // The format string has no placeholder, so the method name passed in never reaches the
 	        // log text.
-	        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[MIPPlugin1SidePanelPlugin] Start...", System.Diagnostics.MethodBase.GetCurrentMethod().Name));
+	        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[MIPPlugin1SidePanelPlugin] Start...", System.Reflection.MethodBase.GetCurrentMethod().Name));
         }
         public override void Init()
         {
-	        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[MIPPlugin1SidePanelPlugin] Init()", System.Diagnostics.MethodBase.GetCurrentMethod().Name));
+	        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[MIPPlugin1SidePanelPlugin] Init()", System.Reflection.MethodBase.GetCurrentMethod().Name));
         }
         public override void Close()
         {
-	        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[MIPPlugin1SidePanelPlugin] Close()", System.Diagnostics.MethodBase.GetCurrentMethod().Name));
+	        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[MIPPlugin1SidePanelPlugin] Close()", System.Reflection.MethodBase.GetCurrentMethod().Name));
         }
         //The 'GenerateWpfUserControl' method replaces the 'GenerateUserControl' method and is only used on SidePanelPlugins.
         public override SidePanelWpfUserControl GenerateWpfUserControl()

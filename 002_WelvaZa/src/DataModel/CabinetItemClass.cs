@@ -5,7 +5,6 @@ using System.Linq;
 using VideoOS.Platform;
 using VideoOS.Platform.Data;
 using VideoOS.Platform.Messaging;
-using VideoOS.Platform.SDK.Environment;
 
 namespace WelvaZa.DataModel
 {

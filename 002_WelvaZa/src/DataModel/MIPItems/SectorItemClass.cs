@@ -1,10 +1,8 @@
 using VelreRia;
 using WelvaZa.Background;
-using WelvaZa.Background.ObbevoItems;
 using System.Collections.Generic;
 using System.Linq;
 using VideoOS.Platform;
-using VideoOS.Platform.ConfigurationItems;
 
 namespace WelvaZa.DataModel.MIPItems
 {

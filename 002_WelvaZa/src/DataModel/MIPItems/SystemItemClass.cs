@@ -14,7 +14,7 @@ using VideoOS.Platform;
 namespace WelvaZa.DataModel.MIPItems {
     public class SystemItemClass {
         #region enum
-        public enum SystemViewEnum { diagnostic, secLevel };
+        public enum SystemViewEnum { diagnostic, secLevel, unknown };
 
         public enum SystemStatusEnum {
             Init,
@@ -408,7 +408,7 @@ namespace WelvaZa.DataModel.MIPItems {
                     serverItem.ChangeView(VMS_ServerView.diagnostic);
                 }
                 catch (Exception ex) {
-                    WelvaZaDefinition.Log(LogType.Lock, LogginLevel.Low,
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,
                         "SetViewMode_To_Diagnostic " +
                         " Failed for Server [" + serverItem.Item_Server_Name + "]. " + ex);
                 }
@@ -423,7 +423,7 @@ namespace WelvaZa.DataModel.MIPItems {
                     serverItem.ChangeView(VMS_ServerView.secLevel);
                 }
                 catch (Exception ex) {
-                    WelvaZaDefinition.Log(LogType.Lock, LogginLevel.Low,
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,
                         "SetViewMode_To_SecLevel " +
                         " Failed for Server [" + serverItem.Item_Server_Name + "]. " + ex);
                 }

@@ -538,7 +538,7 @@ namespace WelvaZa.DataModel.MIPItems
 
         public bool Send_GarnoTro_Inclusion_Cmd(VelreRia.VelreRia _velreRiaLib)
         {
-            TGarnoTroOperations op = TGarnoTroOperations.dmopSETZONEOPERATIONINSERT;
+            TGarnoTroOperations op = TGarnoTroOperations.dmoInsert;
             uint part1 = 0;
             uint part2 = 0;
             return Send_GarnoTro_Cmd(_velreRiaLib, op, part1, part2);
@@ -546,7 +546,7 @@ namespace WelvaZa.DataModel.MIPItems
 
         public bool Send_GarnoTro_Disable_Cmd(VelreRia.VelreRia _velreRiaLib)
         {
-            TGarnoTroOperations op = TGarnoTroOperations.dmopSETZONEOPERATIONDISABLE;
+            TGarnoTroOperations op = TGarnoTroOperations.dmoDisable;
             uint part1 = 0;
             uint part2 = 0;
             return Send_GarnoTro_Cmd(_velreRiaLib, op, part1, part2);
@@ -554,7 +554,7 @@ namespace WelvaZa.DataModel.MIPItems
 
         public bool Send_GarnoTro_Standby_Cmd(VelreRia.VelreRia _velreRiaLib)
         {
-            TGarnoTroOperations op = TGarnoTroOperations.dmopSETZONEOPERATIONSTANDBY;
+            TGarnoTroOperations op = TGarnoTroOperations.dmoStandby;
             uint part1 = 0;
             uint part2 = 0;
             return Send_GarnoTro_Cmd(_velreRiaLib, op, part1, part2);
@@ -562,24 +562,24 @@ namespace WelvaZa.DataModel.MIPItems
 
         public bool Send_GarnoTro_SecLevel_High_Cmd(VelreRia.VelreRia _velreRiaLib)
         {
-            TGarnoTroOperations op = TGarnoTroOperations.dmopSETZONEOPERATIONSETSECLEVEL;
+            TGarnoTroOperations op = TGarnoTroOperations.dmoSetLivSic;
             // The security level travels in the first parameter; the second is unused and sent as
             // 0.
-            uint par1 = (uint)TObbevoSecLevel.dmplevHIGH;
+            uint par1 = (uint)TObbevoZoneSecLevel.dzslHigh;
             uint par2 = 0;
             return Send_GarnoTro_Cmd(_velreRiaLib, op, par1, par2);
         }
         public bool Send_GarnoTro_SecLevel_Medium_Cmd(VelreRia.VelreRia _velreRiaLib)
         {
-            TGarnoTroOperations op = TGarnoTroOperations.dmopSETZONEOPERATIONSETSECLEVEL;
-            uint par1 = (uint)TObbevoSecLevel.dmplevMEDIUM;
+            TGarnoTroOperations op = TGarnoTroOperations.dmoSetLivSic;
+            uint par1 = (uint)TObbevoZoneSecLevel.dzslMedium;
             uint par2 = 0;
             return Send_GarnoTro_Cmd(_velreRiaLib, op, par1, par2);
         }
         public bool Send_GarnoTro_SecLevel_Low_Cmd(VelreRia.VelreRia _velreRiaLib)
         {
-            TGarnoTroOperations op = TGarnoTroOperations.dmopSETZONEOPERATIONSETSECLEVEL;
-            uint par1 = (uint)TObbevoSecLevel.dmplevLOW;
+            TGarnoTroOperations op = TGarnoTroOperations.dmoSetLivSic;
+            uint par1 = (uint)TObbevoZoneSecLevel.dzslLow;
             uint par2 = 0;
             return Send_GarnoTro_Cmd(_velreRiaLib, op, par1, par2);
         }
@@ -834,7 +834,7 @@ namespace WelvaZa.DataModel.MIPItems
                         case VelreRia.TObbevoZoneState.dzsNormal:
                             new_ZoneState = VMS_ZoneState.Normal;
                             break;
-                        case VelreRia.TObbevoZoneState.dzsPreAlarm:
+                        case VelreRia.TObbevoZoneState.dzsPrealarm:
                             new_ZoneState = VMS_ZoneState.Prealarm;
                             break;
                         case VelreRia.TObbevoZoneState.dzsAlarm:
@@ -843,7 +843,7 @@ namespace WelvaZa.DataModel.MIPItems
                         case VelreRia.TObbevoZoneState.dzsTamper:
                             new_ZoneState = VMS_ZoneState.Tamper;
                             break;
-                        case VelreRia.TObbevoZoneState.dzsFault:
+                        case VelreRia.TObbevoZoneState.dzsFail:
                             new_ZoneState = VMS_ZoneState.Fault;
                             break;
                         case VelreRia.TObbevoZoneState.dzsInvalid:
@@ -923,34 +923,34 @@ namespace WelvaZa.DataModel.MIPItems
             }
             // The level details are looked up with the already-shifted ItemTemp_Zone_Level, so
             // signal maps are indexed from 1 when a full update has run.
-            if (garnoTroSignal.SigType == (ushort)TGarnoTroSignalType.sigLineStandByActiveLinkStatus || garnoTroSignal.SigType == (ushort)(TGarnoTroSignalType.sigZoneNormal))
+            if (garnoTroSignal.SigType == (ushort)TObbevoSigType.dstSetAlarm || garnoTroSignal.SigType == (ushort)(TObbevoSigType.dstResAlarm))
             {
-                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.State_Normal, ItemTemp_Zone_Level);
+                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.alarm, ItemTemp_Zone_Level);
                 ItemTemp_Zone_Level_Details = new_zoneLevelDetails;
             }
-            else if (garnoTroSignal.SigType == (ushort)TGarnoTroSignalType.sigLineProblemActiveLinkAlarmStatus || garnoTroSignal.SigType == (ushort)(TGarnoTroSignalType.sigZoneProblems))
+            else if (garnoTroSignal.SigType == (ushort)TObbevoSigType.dstSetTamper || garnoTroSignal.SigType == (ushort)(TObbevoSigType.dstResTamper))
             {
-                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.State_Problem, ItemTemp_Zone_Level);
+                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.tamper, ItemTemp_Zone_Level);
                 ItemTemp_Zone_Level_Details = new_zoneLevelDetails;
             }
-            else if (garnoTroSignal.SigType == (ushort)TGarnoTroSignalType.sigLineTamperActiveLinkTamperStatus || garnoTroSignal.SigType == (ushort)(TGarnoTroSignalType.sigZoneTamper))
+            else if (garnoTroSignal.SigType == (ushort)TObbevoSigType.dstSetFail || garnoTroSignal.SigType == (ushort)(TObbevoSigType.dstResFail))
             {
-                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.State_Tamper, ItemTemp_Zone_Level);
+                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.fault, ItemTemp_Zone_Level);
                 ItemTemp_Zone_Level_Details = new_zoneLevelDetails;
             }
             else if (garnoTroSignal.Zone.State == (ushort)TObbevoZoneState.dzsAlarm) // dzsAlarm == sigLinePreAlarm
             {
-                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.State_Normal, ItemTemp_Zone_Level);
+                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.alarm, ItemTemp_Zone_Level);
                 ItemTemp_Zone_Level_Details = new_zoneLevelDetails;
             }
             else if (garnoTroSignal.Zone.State == (ushort)TObbevoZoneState.dzsTamper)
             {
-                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.State_Problem, ItemTemp_Zone_Level);
+                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.tamper, ItemTemp_Zone_Level);
                 ItemTemp_Zone_Level_Details = new_zoneLevelDetails;
             }
-            else if (garnoTroSignal.Zone.State == (ushort)TObbevoZoneState.dzsFault)
+            else if (garnoTroSignal.Zone.State == (ushort)TObbevoZoneState.dzsFail)
             {
-                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.State_Tamper, ItemTemp_Zone_Level);
+                new_zoneLevelDetails = GetSignal(VelreRia.DataModel.Template.SignalType.fault, ItemTemp_Zone_Level);
                 ItemTemp_Zone_Level_Details = new_zoneLevelDetails;
             }
 
@@ -981,16 +981,16 @@ namespace WelvaZa.DataModel.MIPItems
             VMS_ZoneSecurityLevel newVMSzsecLevel = VMS_ZoneSecurityLevel.NotDefined;
             switch (obbevoSecLevel)
             {
-                case (ushort)VelreRia.TObbevoSecLevel.dmplevNO:
+                case (ushort)VelreRia.TObbevoZoneSecLevel.dzslInvalid:
                     newVMSzsecLevel = VMS_ZoneSecurityLevel.NotDefined;
                     break;
-                case (ushort)VelreRia.TObbevoSecLevel.dmplevHIGH:
+                case (ushort)VelreRia.TObbevoZoneSecLevel.dzslHigh:
                     newVMSzsecLevel = VMS_ZoneSecurityLevel.High;
                     break;
-                case (ushort)VelreRia.TObbevoSecLevel.dmplevMEDIUM:
+                case (ushort)VelreRia.TObbevoZoneSecLevel.dzslMedium:
                     newVMSzsecLevel = VMS_ZoneSecurityLevel.Medium;
                     break;
-                case (ushort)VelreRia.TObbevoSecLevel.dmplevLOW:
+                case (ushort)VelreRia.TObbevoZoneSecLevel.dzslLow:
                     newVMSzsecLevel = VMS_ZoneSecurityLevel.Low;
                     break;
                 default:

@@ -1,0 +1,147 @@
+// Stand-in for the VMS host's plug-in SDK (namespace VideoOS.Platform.Messaging): messages, message ids, filters
+// and the in-process message communication between the host's parts.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace VideoOS.Platform.Messaging
+{
+    public delegate object MessageReceiver(Message message, FQID destination, FQID sender);
+
+    public class Message
+    {
+        public Message(string messageId)
+        {
+            MessageId = messageId;
+        }
+        public Message(string messageId, object data)
+        {
+            MessageId = messageId;
+            Data = data;
+        }
+        public string MessageId { get; set; }
+        public object Data { get; set; }
+        public FQID RelatedFQID { get; set; }
+    }
+
+    public static class MessageId
+    {
+        public static class Server
+        {
+            public const string NewEventCommand = "Server.NewEventCommand";
+            public const string ConfigurationChangedIndication = "Server.ConfigurationChangedIndication";
+        }
+        public static class System
+        {
+            public const string SystemConfigurationChangedIndication = "System.SystemConfigurationChangedIndication";
+        }
+        /// <summary>
+        /// Sent by the map when a context-menu command of an item is chosen: RelatedFQID is the item, Data the command string.
+        /// </summary>
+        public static class Map
+        {
+            public const string ContextMenuCommand = "Map.ContextMenuCommand";
+        }
+    }
+
+    /// <summary>
+    /// Matches messages of one id whose RelatedFQID is of one kind.
+    /// </summary>
+    public class MessageIdAndRelatedKindFilter
+    {
+        public MessageIdAndRelatedKindFilter(string messageId, Guid kind)
+        {
+            MessageId = messageId;
+            Kind = kind;
+        }
+        internal string MessageId { get; }
+        internal Guid Kind { get; }
+    }
+
+    public class CommunicationIdFilter
+    {
+        public CommunicationIdFilter(string messageId)
+        {
+            MessageId = messageId;
+        }
+        internal string MessageId { get; }
+    }
+
+    /// <summary>
+    /// One message communication per server id, shared by every part of this process.
+    /// </summary>
+    public static class MessageCommunicationManager
+    {
+        private static readonly Dictionary<Guid, MessageCommunication> _started = new Dictionary<Guid, MessageCommunication>();
+
+        public static void Start(ServerId serverId)
+        {
+            MessageCommunication mc;
+            lock (_started)
+            {
+                if (_started.ContainsKey(serverId.Id))
+                    return;
+                mc = new MessageCommunication();
+                _started[serverId.Id] = mc;
+            }
+            mc.Connect();
+        }
+
+        public static MessageCommunication Get(ServerId serverId)
+        {
+            lock (_started)
+                return _started.TryGetValue(serverId.Id, out MessageCommunication mc) ? mc : null;
+        }
+    }
+
+    public class MessageCommunication
+    {
+        public const string WhoAreOnlineRequest = "MessageCommunication.WhoAreOnlineRequest";
+
+        private readonly List<KeyValuePair<MessageReceiver, CommunicationIdFilter>> _filters = new List<KeyValuePair<MessageReceiver, CommunicationIdFilter>>();
+
+        internal MessageCommunication()
+        {
+        }
+
+        public bool IsConnected { get; private set; }
+
+        public event EventHandler ConnectionStateChangedEvent;
+
+        internal void Connect()
+        {
+            IsConnected = true;
+            ConnectionStateChangedEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        public object RegisterCommunicationFilter(MessageReceiver receiver, CommunicationIdFilter filter)
+        {
+            var registration = new KeyValuePair<MessageReceiver, CommunicationIdFilter>(receiver, filter);
+            lock (_filters)
+                _filters.Add(registration);
+            return registration;
+        }
+
+        public void UnRegisterCommunicationFilter(object registration)
+        {
+            if (registration == null)
+                return;
+            lock (_filters)
+                _filters.Remove((KeyValuePair<MessageReceiver, CommunicationIdFilter>)registration);
+        }
+
+        /// <summary>
+        /// Delivers the message to every filter registered for its id, in this process.
+        /// </summary>
+        public void TransmitMessage(Message message, FQID destination, FQID source, FQID related)
+        {
+            if (related != null)
+                message.RelatedFQID = related;
+            List<MessageReceiver> matching;
+            lock (_filters)
+                matching = _filters.Where(x => x.Value.MessageId == message.MessageId).Select(x => x.Key).ToList();
+            foreach (MessageReceiver receiver in matching)
+                receiver(message, destination, source);
+        }
+    }
+}
