@@ -202,6 +202,7 @@ namespace VideoOS.Platform
         private readonly object _lock = new object();
         private readonly List<KeyValuePair<Guid, Item>> _items = new List<KeyValuePair<Guid, Item>>();
         private string _path;
+        private XmlDocument _doc;
 
         public void Load(string path)
         {
@@ -210,6 +211,7 @@ namespace VideoOS.Platform
             lock (_lock)
             {
                 _path = path;
+                _doc = doc;
                 _items.Clear();
                 foreach (XmlElement e in doc.DocumentElement.SelectNodes("Item"))
                 {
@@ -267,29 +269,31 @@ namespace VideoOS.Platform
                     .Select(x => x.Value.Copy()).FirstOrDefault();
         }
 
+        // Writes the items back into the loaded file, keeping its other content (comments).
         private void Write()
         {
             if (_path == null)
                 return;
-            XmlDocument doc = new XmlDocument();
-            XmlElement root = doc.CreateElement("HostConfiguration");
-            doc.AppendChild(root);
+            XmlElement root = _doc.DocumentElement;
+            foreach (XmlNode old in root.SelectNodes("Item"))
+                root.RemoveChild(old);
             foreach (var entry in _items)
             {
-                XmlElement e = doc.CreateElement("Item");
+                XmlElement e = _doc.CreateElement("Item");
                 e.SetAttribute("PluginId", entry.Key.ToString());
                 e.SetAttribute("Name", entry.Value.Name);
-                e.AppendChild(doc.ImportNode(entry.Value.FQID.ToXmlNode(), true));
+                e.AppendChild(_doc.ImportNode(entry.Value.FQID.ToXmlNode(), true));
                 foreach (var p in entry.Value.Properties)
                 {
-                    XmlElement pe = doc.CreateElement("Property");
+                    XmlElement pe = _doc.CreateElement("Property");
                     pe.SetAttribute("Key", p.Key);
                     pe.SetAttribute("Value", p.Value);
                     e.AppendChild(pe);
                 }
                 root.AppendChild(e);
             }
-            doc.Save(_path);
+            using (StreamWriter w = new StreamWriter(_path, false, new System.Text.UTF8Encoding(false)))
+                _doc.Save(w);
         }
     }
 

@@ -685,6 +685,7 @@ namespace WelvaZa.Background
                     if (res == 0)
                     {
                         WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,string.Format(logMessage + ": " + systemItem.GarnoTroItem.ToString_ConfigParameters() + ". Success!"));
+                        VELRERIALIB._GarnoTroOpenLog(AppSettings.GARNOTRO_PATH_LOG);
                         systemItem.GarnoTroItem.GarnoTro_StatusChanged(eGarnoTroStatus.Connected);
                     }
                     else

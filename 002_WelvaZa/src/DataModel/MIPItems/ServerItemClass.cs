@@ -1032,7 +1032,11 @@ namespace WelvaZa.DataModel.MIPItems
 				if (ItemTemp_Server_State != retServerState || ItemTemp_Server_StateDetail != retServerStateDetail)
 				{
 					if (ItemTemp_Server_State != retServerState)
+					{
 						Server_SendEvent(ServerEvents.Server_ON);
+						// The signal time-out counts from the connection until the first signal.
+						LastSigReceived = DateTime.Now;
+					}
 
 					_item.MapIconKey = WelvaZaDefinition.WelvaZa_Server_Connected;
 					Server_StatusChanged(retServerState, retServerStateDetail);
