@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using WelvaZa.Background;
+using WelvaZaHost;
+
+namespace WelvaZa.Tests
+{
+    /// <summary>
+    /// Runs the plug-in as the start does (example's Host) on a copy of the start's sample configuration, with the
+    /// device stand-in answering from the sample field (or from the field text a test gives).
+    /// </summary>
+    public sealed class PluginRun : IDisposable
+    {
+        public Host Host { get; } = new Host();
+        public string ConfigPath { get; }
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "welvaza-" + Guid.NewGuid().ToString("N"));
+
+        public PluginRun(string field = null, Action<PluginRun> beforeStart = null)
+        {
+            string bin = Path.GetDirectoryName(typeof(PluginRun).Assembly.Location);
+            Directory.CreateDirectory(_dir);
+            ConfigPath = Path.Combine(_dir, "host-config.xml");
+            File.Copy(Path.Combine(bin, "host-config.xml"), ConfigPath);
+            string fieldPath = Path.Combine(_dir, "field.txt");
+            if (field == null)
+                File.Copy(Path.Combine(bin, "field.txt"), fieldPath);
+            else
+                File.WriteAllText(fieldPath, field);
+            Environment.SetEnvironmentVariable("GARNOTRO_FIELD", fieldPath);
+            beforeStart?.Invoke(this);
+            Host.Start(ConfigPath);
+        }
+
+        /// <summary>
+        /// Polls until the condition holds; false when it still does not after the time-out.
+        /// </summary>
+        public static bool WaitUntil(Func<bool> condition, int timeoutMs = 20000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > timeoutMs)
+                    return false;
+                Thread.Sleep(50);
+            }
+            return true;
+        }
+
+        public void Dispose()
+        {
+            Host.Stop();
+            // The service leaves the controller library open; the next run (or test) starts it anew.
+            WelvaZaBackground.VELRERIALIB?.Close();
+            Environment.SetEnvironmentVariable("GARNOTRO_FIELD", null);
+            Directory.Delete(_dir, true);
+        }
+    }
+}
