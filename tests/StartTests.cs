@@ -1,5 +1,8 @@
+using System;
 using System.Linq;
 using LicenseManagerLib;
+using VelreRia;
+using VideoOS.Platform;
 using WelvaZa.Background;
 using WelvaZa.DataModel.MIPItems;
 using Xunit;
@@ -29,6 +32,45 @@ namespace WelvaZa.Tests
                 Assert.Equal(LicenseInfo.LicenseState.NOT_INSTALLED, WelvaZaBackground.systemItem.LicenseState);
                 Assert.True(PluginRun.WaitUntil(() => Server("Controller 2 (disabled)").ItemTemp_Server_StateDetail == eServerStatusDetail.Disconnected_ServerDisabled));
                 Assert.Equal(eServerStatusDetail.Disconnected_MissingConfigurationParameters, Server("Controller 3 (no address)").ItemTemp_Server_StateDetail);
+
+                // Licence gate: the controller's signals stay unread, and no zone is discovered from them.
+                System.Threading.Thread.Sleep(500);
+                Assert.Equal(TObbevoConstants.GARNOTRO_OPOK, WelvaZaBackground.VELRERIALIB._GarnoTroHaveSignals());
+            }
+        }
+
+        [Fact]
+        public void ConfigurationChange_RefreshesTheServiceMemory()
+        {
+            using (PluginRun run = new PluginRun())
+            {
+                Assert.True(PluginRun.WaitUntil(() => Server("Controller 1")?.ItemTemp_Server_State == eServerStatus.Connected));
+
+                // The management client renames the controller: the host saves it and tells the service.
+                Item item = Configuration.Instance.GetItemConfiguration(WelvaZaDefinition.WelvaZa_PluginId, WelvaZaDefinition.WelvaZa_ServerKind, Server("Controller 1").VMS_ObjectID);
+                item.Name = "Controller 1 renamed";
+                Configuration.Instance.SaveItemConfiguration(WelvaZaDefinition.WelvaZa_PluginId, item);
+
+                Assert.True(PluginRun.WaitUntil(() => Server("Controller 1 renamed") != null));
+                Assert.Equal(eServerStatus.Connected, Server("Controller 1 renamed").ItemTemp_Server_State);
+            }
+        }
+
+        [Fact]
+        public void ItemManager_ListsCreatesAndDeletesItemsOfItsNode()
+        {
+            using (PluginRun run = new PluginRun())
+            {
+                ItemNode zoneNode = run.Host.Nodes.Single(n => n.Kind == WelvaZaDefinition.WelvaZa_ZonaDetectorKind);
+                Item controller = Configuration.Instance.GetItem(new FQID(null, Guid.Empty, new Guid("a1000000-0000-4000-8000-000000000001"), FolderType.No, Guid.Empty));
+
+                Item created = zoneNode.ItemManager.CreateItem(controller, "Zone new");
+                Assert.Contains(zoneNode.ItemManager.GetItems(controller), i => i.FQID.ObjectId == created.FQID.ObjectId);
+                Assert.DoesNotContain(zoneNode.ItemManager.GetItems(Configuration.Instance.GetItem(new FQID(null, Guid.Empty, new Guid("a1000000-0000-4000-8000-000000000002"), FolderType.No, Guid.Empty))), i => i.Name == "Zone new");
+
+                zoneNode.ItemManager.DeleteItem(created);
+                Assert.DoesNotContain(zoneNode.ItemManager.GetItems(controller), i => i.FQID.ObjectId == created.FQID.ObjectId);
+                Assert.DoesNotContain("Zone new", System.IO.File.ReadAllText(run.ConfigPath));
             }
         }
     }
