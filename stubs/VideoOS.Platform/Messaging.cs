@@ -1,8 +1,10 @@
 // Stand-in for the VMS host's plug-in SDK (namespace VideoOS.Platform.Messaging): messages, message ids, filters
 // and the in-process message communication between the host's parts.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace VideoOS.Platform.Messaging
 {
@@ -99,9 +101,11 @@ namespace VideoOS.Platform.Messaging
         public const string WhoAreOnlineRequest = "MessageCommunication.WhoAreOnlineRequest";
 
         private readonly List<KeyValuePair<MessageReceiver, CommunicationIdFilter>> _filters = new List<KeyValuePair<MessageReceiver, CommunicationIdFilter>>();
+        private readonly BlockingCollection<Action> _deliveries = new BlockingCollection<Action>();
 
         internal MessageCommunication()
         {
+            new Thread(() => { foreach (Action delivery in _deliveries.GetConsumingEnumerable()) delivery(); }) { IsBackground = true, Name = "MessageCommunication" }.Start();
         }
 
         public bool IsConnected { get; private set; }
@@ -131,17 +135,30 @@ namespace VideoOS.Platform.Messaging
         }
 
         /// <summary>
-        /// Delivers the message to every filter registered for its id, in this process.
+        /// Delivers the message to every filter registered for its id, in this process, in the order sent. As between the
+        /// host's processes, the sender does not wait for the receivers: this communication's own thread delivers.
         /// </summary>
         public void TransmitMessage(Message message, FQID destination, FQID source, FQID related)
         {
             if (related != null)
                 message.RelatedFQID = related;
-            List<MessageReceiver> matching;
-            lock (_filters)
-                matching = _filters.Where(x => x.Value.MessageId == message.MessageId).Select(x => x.Key).ToList();
-            foreach (MessageReceiver receiver in matching)
-                receiver(message, destination, source);
+            _deliveries.Add(() =>
+            {
+                List<MessageReceiver> matching;
+                lock (_filters)
+                    matching = _filters.Where(x => x.Value.MessageId == message.MessageId).Select(x => x.Key).ToList();
+                foreach (MessageReceiver receiver in matching)
+                {
+                    try
+                    {
+                        receiver(message, destination, source);
+                    }
+                    catch (Exception e)
+                    {
+                        Console.Error.WriteLine("[message communication] a receiver of " + message.MessageId + " failed: " + e.Message);
+                    }
+                }
+            });
         }
     }
 }
