@@ -480,8 +480,6 @@ namespace WelvaZa.Background
 
         public override void Close()
         {
-            systemItem.SetToDisconnected(eServerStatusDetail.EventServerDown);
-
             // Signal the task to come to a halt.
             _stopEvent.Set();
             _THREAD_MAIN_STOP = true;
@@ -491,6 +489,7 @@ namespace WelvaZa.Background
             _stopEvent.Dispose();
             _stopEvent = null;
             // END THREAD MAIN ---------
+            systemItem.SetToDisconnected(eServerStatusDetail.EventServerDown);
 
             // Signal the task to come to a halt.
             _stopEventCMD.Set();
