@@ -503,6 +503,10 @@ namespace WelvaZa.Background
             EnvironmentManager.Instance.UnRegisterReceiver(_event_TEST);
             _event_TEST = null;
 
+            Background_Client_messageCommunication_Background_Client.UnRegisterCommunicationFilter(_objCommand_Background_Client);
+            Background_AdminSettings_messageCommunication.UnRegisterCommunicationFilter(_objCommand_Background_Admin_Settings);
+            _messageCommunication_Background_AdminServer.UnRegisterCommunicationFilter(_objCommand_Background_Admin_Server);
+
             EnvironmentManager.Instance.UnRegisterReceiver(_event_GarnoTro_ConfigChangedEvent);
             EnvironmentManager.Instance.UnRegisterReceiver(_event_Server_ConfigChangedEvent);
             EnvironmentManager.Instance.UnRegisterReceiver(_event_Zone_ConfigChangedEvent);
