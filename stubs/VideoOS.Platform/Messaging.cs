@@ -110,12 +110,26 @@ namespace VideoOS.Platform.Messaging
 
         public bool IsConnected { get; private set; }
 
-        public event EventHandler ConnectionStateChangedEvent;
+        private EventHandler _connectionStateChanged;
+
+        /// <summary>
+        /// Each part of the host that subscribes once connected is told so, as its own connection would tell it.
+        /// </summary>
+        public event EventHandler ConnectionStateChangedEvent
+        {
+            add
+            {
+                _connectionStateChanged += value;
+                if (IsConnected)
+                    _deliveries.Add(() => value(this, EventArgs.Empty));
+            }
+            remove { _connectionStateChanged -= value; }
+        }
 
         internal void Connect()
         {
             IsConnected = true;
-            ConnectionStateChangedEvent?.Invoke(this, EventArgs.Empty);
+            _connectionStateChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public object RegisterCommunicationFilter(MessageReceiver receiver, CommunicationIdFilter filter)
