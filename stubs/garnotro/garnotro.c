@@ -215,6 +215,14 @@ static Server *find_srv(uint16_t id)
     return NULL;
 }
 
+/* The server of that id (NULL if none) and the result code for it: not ready before init, else unknown id */
+static Server *known_srv(uint16_t id, uint32_t *res)
+{
+    Server *s = initDone ? find_srv(id) : NULL;
+    *res = !initDone ? GARNOTRO_CTRL_NOT_READY : s ? GARNOTRO_OPOK : GARNOTRO_UNKNOW_SRV;
+    return s;
+}
+
 static TGarnoTroZoneStatus *find_zone(Device *d, unsigned id)
 {
     for (int i = 0; i < d->nzones; i++)
@@ -357,9 +365,8 @@ uint32_t GarnoTroAddTcpServer(uint16_t Id, const char *Add, uint16_t Port, const
 uint32_t GarnoTroDeleteServer(uint16_t Id)
 {
     pthread_mutex_lock(&lock);
-    uint32_t res = GARNOTRO_CTRL_NOT_READY;
-    Server *s = initDone ? find_srv(Id) : NULL;
-    if (initDone) res = s ? GARNOTRO_OPOK : GARNOTRO_UNKNOW_SRV;
+    uint32_t res;
+    Server *s = known_srv(Id, &res);
     if (s) {
         int k = 0;
         for (int i = 0; i < nqueue; i++)   /* its signals not yet read go with it */
@@ -455,9 +462,8 @@ uint32_t GarnoTroGetServerState(uint16_t ServerId, TGarnoTroServerState *Info)
 uint32_t GarnoTroGetServerStat(uint16_t ServerId, TGarnoTroServerStats *Stats)
 {
     pthread_mutex_lock(&lock);
-    uint32_t res = GARNOTRO_CTRL_NOT_READY;
-    Server *s = initDone ? find_srv(ServerId) : NULL;
-    if (initDone) res = s ? GARNOTRO_OPOK : GARNOTRO_UNKNOW_SRV;
+    uint32_t res;
+    Server *s = known_srv(ServerId, &res);
     if (s) *Stats = s->stats;
     return lg(res, "GarnoTroGetServerStat(ServerId=%u)", ServerId);
 }
@@ -473,9 +479,8 @@ static void reset_stats(Server *s)
 uint32_t GarnoTroResetStats(uint16_t ServerId)
 {
     pthread_mutex_lock(&lock);
-    uint32_t res = GARNOTRO_CTRL_NOT_READY;
-    Server *s = initDone ? find_srv(ServerId) : NULL;
-    if (initDone) res = s ? GARNOTRO_OPOK : GARNOTRO_UNKNOW_SRV;
+    uint32_t res;
+    Server *s = known_srv(ServerId, &res);
     if (s) reset_stats(s);
     return lg(res, "GarnoTroResetStats(ServerId=%u)", ServerId);
 }
@@ -514,9 +519,8 @@ uint32_t GarnoTroRefresh(void)
 uint32_t GarnoTroTestServer(uint16_t ServerId)
 {
     pthread_mutex_lock(&lock);
-    uint32_t res = GARNOTRO_CTRL_NOT_READY;
-    Server *s = initDone ? find_srv(ServerId) : NULL;
-    if (initDone) res = s ? GARNOTRO_OPOK : GARNOTRO_UNKNOW_SRV;
+    uint32_t res;
+    Server *s = known_srv(ServerId, &res);
     if (s) {
         s->stats.SocketStats.TxMsgs++;
         if (s->dev) s->stats.SocketStats.RxOkMsgs++;
@@ -529,9 +533,8 @@ uint32_t GarnoTroTestServer(uint16_t ServerId)
 uint32_t GarnoTroGetServerIpAdd(uint16_t ServerId, char *IpAdd)
 {
     pthread_mutex_lock(&lock);
-    uint32_t res = GARNOTRO_CTRL_NOT_READY;
-    Server *s = initDone ? find_srv(ServerId) : NULL;
-    if (initDone) res = s ? GARNOTRO_OPOK : GARNOTRO_UNKNOW_SRV;
+    uint32_t res;
+    Server *s = known_srv(ServerId, &res);
     if (s && IpAdd) {
         size_t room = strlen(IpAdd), n = strlen(s->add);
         n = n < room ? n : room;
