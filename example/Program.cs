@@ -22,11 +22,11 @@ namespace WelvaZaHost
         {
             if (args.Length < 1)
             {
-                Console.Error.WriteLine("usage: WelvaZaHost.exe <host-config.xml> [admin]");
+                Console.Error.WriteLine("usage: WelvaZaHost.exe <host-config.xml> [admin] [no-event-server]");
                 return 1;
             }
             Host host = new Host();
-            host.Start(args[0]);
+            host.Start(args[0], !args.Contains("no-event-server"));
             if (args.Contains("admin"))
                 host.ShowAdmin();
 
@@ -58,8 +58,12 @@ namespace WelvaZaHost
         private Form _window;
         private Thread _ui;
 
-        public void Start(string configPath)
+        /// <summary>
+        /// Without the event server (no-event-server), only the management client's part runs and no message connection is up.
+        /// </summary>
+        public void Start(string configPath, bool eventServer = true)
         {
+            MessageCommunicationManager.EventServerRunning = eventServer;
             Configuration.Instance.Load(configPath);
 
             Definition = new WelvaZaDefinition();
@@ -70,7 +74,7 @@ namespace WelvaZaHost
 
             // Event server: start the services, then tell them the configuration of each kind, as the host does.
             _services = (Definition.BackgroundPlugins ?? new List<BackgroundPlugin>())
-                .Where(b => b.TargetEnvironments.Contains(EnvironmentType.Service)).ToList();
+                .Where(b => eventServer && b.TargetEnvironments.Contains(EnvironmentType.Service)).ToList();
             _services.ForEach(s => s.Init());
             Guid[] kinds = { WelvaZaDefinition.WelvaZa_GarnoTroKind, WelvaZaDefinition.WelvaZa_ServerKind, WelvaZaDefinition.WelvaZa_ZonaDetectorKind,
                 WelvaZaDefinition.WelvaZa_SectorKind, WelvaZaDefinition.WelvaZa_CabinetKind };

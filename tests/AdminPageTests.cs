@@ -142,6 +142,26 @@ namespace WelvaZa.Tests
         }
 
         [Fact]
+        public void Page_WithoutEventServer_ShowsItDownWithButtonsDisabled()
+        {
+            using (PluginRun run = new PluginRun(eventServer: false))
+            {
+                run.Host.ShowAdmin();
+                var page = (GarnoTroUserConotrol)run.Host.AdminPage;
+                try
+                {
+                    Assert.Equal("WelvaZa Plug-in is down. Please Start Event Server", Status(page));
+                    Assert.False(OnUi(page, () => page.Controls.Find("button_Save", true)[0].Enabled || page.Controls.Find("button_AlignObbevoObjects", true)[0].Enabled));
+                    Assert.Equal("", Grid(page));
+                }
+                finally
+                {
+                    page.Invoke(new Action(page.MessageClose));
+                }
+            }
+        }
+
+        [Fact]
         public void SignalMapForm_ReadsBackEditedTableAndRestoresTemplate()
         {
             GarnoTroTemplate.LoadFromFile();

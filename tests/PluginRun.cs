@@ -17,7 +17,7 @@ namespace WelvaZa.Tests
         public string ConfigPath { get; }
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "welvaza-" + Guid.NewGuid().ToString("N"));
 
-        public PluginRun(string field = null, Action<PluginRun> beforeStart = null)
+        public PluginRun(string field = null, Action<PluginRun> beforeStart = null, bool eventServer = true)
         {
             string bin = Path.GetDirectoryName(typeof(PluginRun).Assembly.Location);
             Directory.CreateDirectory(_dir);
@@ -30,7 +30,7 @@ namespace WelvaZa.Tests
                 File.WriteAllText(fieldPath, field);
             Environment.SetEnvironmentVariable("GARNOTRO_FIELD", fieldPath);
             beforeStart?.Invoke(this);
-            Host.Start(ConfigPath);
+            Host.Start(ConfigPath, eventServer);
         }
 
         /// <summary>

@@ -75,6 +75,26 @@ namespace VideoOS.Platform.Messaging
     public static class MessageCommunicationManager
     {
         private static readonly Dictionary<Guid, MessageCommunication> _started = new Dictionary<Guid, MessageCommunication>();
+        private static bool _eventServerRunning = true;
+
+        /// <summary>
+        /// The host's event server, which every message communication goes through: while it is not running, none is
+        /// connected. The host that runs no event server says so, and its communications go down.
+        /// </summary>
+        public static bool EventServerRunning
+        {
+            get { return _eventServerRunning; }
+            set
+            {
+                List<MessageCommunication> started;
+                lock (_started)
+                {
+                    _eventServerRunning = value;
+                    started = _started.Values.ToList();
+                }
+                started.ForEach(mc => mc.SetConnected(value));
+            }
+        }
 
         public static void Start(ServerId serverId)
         {
@@ -86,7 +106,7 @@ namespace VideoOS.Platform.Messaging
                 mc = new MessageCommunication();
                 _started[serverId.Id] = mc;
             }
-            mc.Connect();
+            mc.SetConnected(EventServerRunning);
         }
 
         public static MessageCommunication Get(ServerId serverId)
@@ -126,9 +146,11 @@ namespace VideoOS.Platform.Messaging
             remove { _connectionStateChanged -= value; }
         }
 
-        internal void Connect()
+        internal void SetConnected(bool connected)
         {
-            IsConnected = true;
+            if (IsConnected == connected)
+                return;
+            IsConnected = connected;
             _connectionStateChanged?.Invoke(this, EventArgs.Empty);
         }
 
