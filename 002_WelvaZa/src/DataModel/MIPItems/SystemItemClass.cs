@@ -59,8 +59,9 @@ namespace WelvaZa.DataModel.MIPItems {
                 WelvaZaDefinition.WelvaZa_GarnoTroObjectId);
 
             // The previous in-memory instance is passed in so its temporary runtime fields can be
-            // carried over onto the item freshly read from configuration.
-            _garnoTroItem = GarnoTroItemClass.AllignTempFieldsInItem(item, _garnoTroItem);
+            // carried over onto the item freshly read from configuration. With no item there is no
+            // instance, so GarnoTroItem_Register still registers one.
+            _garnoTroItem = item == null ? null : GarnoTroItemClass.AllignTempFieldsInItem(item, _garnoTroItem);
         }
         /// <summary>
         /// Memory set, using VMS FQID. This variable is FQID safe
