@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using WelvaZa.Background;
+using WelvaZa.DataModel.MIPItems;
 using WelvaZaHost;
 
 namespace WelvaZa.Tests
@@ -34,12 +35,13 @@ namespace WelvaZa.Tests
         }
 
         /// <summary>
-        /// Polls until the condition holds; false when it still does not after the time-out.
+        /// Polls until the condition holds; false when it still does not after the time-out. A list of the running service
+        /// changed while the condition read it counts as not yet.
         /// </summary>
         public static bool WaitUntil(Func<bool> condition, int timeoutMs = 20000)
         {
             Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
+            while (!Holds(condition))
             {
                 if (watch.ElapsedMilliseconds > timeoutMs)
                     return false;
@@ -48,11 +50,24 @@ namespace WelvaZa.Tests
             return true;
         }
 
+        private static bool Holds(Func<bool> condition)
+        {
+            try
+            {
+                return condition();
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
+        }
+
         public void Dispose()
         {
             Host.Stop();
-            // The service leaves the controller library open; the next run (or test) starts it anew.
+            // The service leaves the controller library and its memory of the items; the next run starts as a new event server.
             WelvaZaBackground.VELRERIALIB?.Close();
+            WelvaZaBackground.systemItem = new SystemItemClass();
             Environment.SetEnvironmentVariable("GARNOTRO_FIELD", null);
             Directory.Delete(_dir, true);
         }
