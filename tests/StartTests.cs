@@ -64,6 +64,8 @@ namespace WelvaZa.Tests
                 ItemNode zoneNode = run.Host.Nodes.Single(n => n.Kind == WelvaZaDefinition.WelvaZa_ZonaDetectorKind);
                 Item controller = Configuration.Instance.GetItem(new FQID(null, Guid.Empty, new Guid("a1000000-0000-4000-8000-000000000001"), FolderType.No, Guid.Empty));
 
+                // Once the service has initialized, it no longer saves the zones it read at its start over later changes.
+                Assert.True(PluginRun.WaitUntil(() => Server("Controller 1")?.ItemTemp_Server_State == eServerStatus.Connected));
                 Item created = zoneNode.ItemManager.CreateItem(controller, "Zone new");
                 Assert.Contains(zoneNode.ItemManager.GetItems(controller), i => i.FQID.ObjectId == created.FQID.ObjectId);
                 Assert.DoesNotContain(zoneNode.ItemManager.GetItems(Configuration.Instance.GetItem(new FQID(null, Guid.Empty, new Guid("a1000000-0000-4000-8000-000000000002"), FolderType.No, Guid.Empty))), i => i.Name == "Zone new");
