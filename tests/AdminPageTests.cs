@@ -59,7 +59,7 @@ namespace WelvaZa.Tests
             string projectFolder = Path.Combine(Path.GetDirectoryName(typeof(GarnoTroProject).Assembly.Location), @"VelreRia\\Project");
             using (PluginRun run = new PluginRun())
             {
-                Assert.True(PluginRun.WaitUntil(() => WelvaZaBackground.systemItem.GarnoTroItem?.ItemTemp_GarnoTroState == eGarnoTroStatus.Connected));
+                Assert.True(PluginRun.WaitUntilControllerConnected());
                 run.Host.ShowAdmin();
                 var page = (GarnoTroUserConotrol)run.Host.AdminPage;
                 MessageCommunication communication = MessageCommunicationManager.Get(EnvironmentManager.Instance.MasterSite.ServerId);
@@ -112,7 +112,7 @@ namespace WelvaZa.Tests
         {
             using (PluginRun run = new PluginRun())
             {
-                Assert.True(PluginRun.WaitUntil(() => WelvaZaBackground.systemItem.GarnoTroItem?.ItemTemp_GarnoTroState == eGarnoTroStatus.Connected));
+                Assert.True(PluginRun.WaitUntilControllerConnected());
                 run.Host.ShowAdmin();
                 var page = (GarnoTroUserConotrol)run.Host.AdminPage;
                 try

@@ -42,7 +42,7 @@ namespace WelvaZa.Tests
         private static PluginRun Start(Action<PluginRun> beforeStart = null)
         {
             PluginRun run = new PluginRun(null, beforeStart);
-            Assert.True(PluginRun.WaitUntil(() => WelvaZaBackground.systemItem.ServerItems.Any(s => s.Item_Server_Name == "Controller 1" && s.ItemTemp_Server_State == eServerStatus.Connected)));
+            Assert.True(PluginRun.WaitUntilControllerConnected());
             return run;
         }
 

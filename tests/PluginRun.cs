@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using WelvaZa.Background;
 using WelvaZa.DataModel.MIPItems;
@@ -48,6 +49,14 @@ namespace WelvaZa.Tests
                 Thread.Sleep(50);
             }
             return true;
+        }
+
+        /// <summary>
+        /// Waits until the service has started and connected the sample's enabled controller.
+        /// </summary>
+        public static bool WaitUntilControllerConnected()
+        {
+            return WaitUntil(() => WelvaZaBackground.systemItem.ServerItems.Any(s => s.Item_Server_Name == "Controller 1" && s.ItemTemp_Server_State == eServerStatus.Connected));
         }
 
         private static bool Holds(Func<bool> condition)

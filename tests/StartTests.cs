@@ -27,7 +27,7 @@ namespace WelvaZa.Tests
                 Assert.Equal(4, run.Host.Nodes.Count);
                 Assert.All(run.Host.Nodes, n => Assert.NotEmpty(n.MapIconDictionary));
 
-                Assert.True(PluginRun.WaitUntil(() => Server("Controller 1")?.ItemTemp_Server_State == eServerStatus.Connected));
+                Assert.True(PluginRun.WaitUntilControllerConnected());
                 Assert.Equal(eGarnoTroStatus.Connected, WelvaZaBackground.systemItem.GarnoTroItem.ItemTemp_GarnoTroState);
                 Assert.Equal(LicenseInfo.LicenseState.NOT_INSTALLED, WelvaZaBackground.systemItem.LicenseState);
                 Assert.True(PluginRun.WaitUntil(() => Server("Controller 2 (disabled)").ItemTemp_Server_StateDetail == eServerStatusDetail.Disconnected_ServerDisabled));
@@ -44,7 +44,7 @@ namespace WelvaZa.Tests
         {
             using (PluginRun run = new PluginRun())
             {
-                Assert.True(PluginRun.WaitUntil(() => Server("Controller 1")?.ItemTemp_Server_State == eServerStatus.Connected));
+                Assert.True(PluginRun.WaitUntilControllerConnected());
 
                 // The management client renames the controller: the host saves it and tells the service.
                 Item item = Configuration.Instance.GetItemConfiguration(WelvaZaDefinition.WelvaZa_PluginId, WelvaZaDefinition.WelvaZa_ServerKind, Server("Controller 1").VMS_ObjectID);
@@ -65,7 +65,7 @@ namespace WelvaZa.Tests
                 Item controller = Configuration.Instance.GetItem(new FQID(null, Guid.Empty, new Guid("a1000000-0000-4000-8000-000000000001"), FolderType.No, Guid.Empty));
 
                 // Once the service has initialized, it no longer saves the zones it read at its start over later changes.
-                Assert.True(PluginRun.WaitUntil(() => Server("Controller 1")?.ItemTemp_Server_State == eServerStatus.Connected));
+                Assert.True(PluginRun.WaitUntilControllerConnected());
                 Item created = zoneNode.ItemManager.CreateItem(controller, "Zone new");
                 Assert.Contains(zoneNode.ItemManager.GetItems(controller), i => i.FQID.ObjectId == created.FQID.ObjectId);
                 Assert.DoesNotContain(zoneNode.ItemManager.GetItems(Configuration.Instance.GetItem(new FQID(null, Guid.Empty, new Guid("a1000000-0000-4000-8000-000000000002"), FolderType.No, Guid.Empty))), i => i.Name == "Zone new");
