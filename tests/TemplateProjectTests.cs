@@ -1,5 +1,6 @@
 using System.IO;
 using System.Reflection;
+using Newtonsoft.Json;
 using VelreRia;
 using VelreRia.DataModel.Project;
 using VelreRia.DataModel.Template;
@@ -99,6 +100,14 @@ namespace WelvaZa.Tests
             same.Alarm.Signal15.Description = "a15";
             Assert.False(map.Equals(same));
             Assert.False(map.Equals(null));
+
+            // Maps read from a template may lack signals or whole sections: a missing one equals only a missing one.
+            const string fewSignals = "{\"alarm\":{\"1\":{\"description\":\"A1\"}},\"tamper\":{},\"fault\":{}}";
+            const string noSections = "{\"alarm\":{\"1\":{\"description\":\"A1\"}}}";
+            Assert.True(JsonConvert.DeserializeObject<Template_BoardSignalMap>(fewSignals).Equals(JsonConvert.DeserializeObject<Template_BoardSignalMap>(fewSignals)));
+            Assert.False(JsonConvert.DeserializeObject<Template_BoardSignalMap>(fewSignals).Equals(Map("A1")));
+            Assert.True(JsonConvert.DeserializeObject<Template_BoardSignalMap>(noSections).Equals(JsonConvert.DeserializeObject<Template_BoardSignalMap>(noSections)));
+            Assert.False(JsonConvert.DeserializeObject<Template_BoardSignalMap>(noSections).Equals(Map("A1")));
         }
 
         [Fact]

@@ -135,6 +135,10 @@ namespace WelvaZa.Tests
             Assert.Equal(1, stats.AcqDone);
             Assert.Equal(TObbevoConstants.GARNOTRO_TEST_FAIL, _lib._GarnoTroTestServer(2));
             Assert.Equal(TObbevoConstants.GARNOTRO_NOLINK, _lib._GarnoTroGetLinksStatus());
+
+            string ipAdd = new string(' ', 15);
+            Assert.Equal(TObbevoConstants.GARNOTRO_OPOK, _lib._GarnoTroGetServerIpAdd(1, ref ipAdd));
+            Assert.Equal("127.0.0.1", ipAdd);
         }
 
         [Fact]

@@ -218,7 +218,7 @@ namespace VelreRia
         /// <param name="IpAdd"></param>
         /// <returns></returns>
         [DllImport(GARNOTRO_DLL_NAME, CallingConvention = CallingConvention.Cdecl)]
-        public static extern uint GarnoTroGetServerIpAdd(ushort ServerId, char[] IpAdd);
+        public static extern uint GarnoTroGetServerIpAdd(ushort ServerId, [In, Out] char[] IpAdd);
 
         /// <summary>
         /// Function allows one starting from GarnoTro 1.0.4 to add a mapped device only in the TCP/IP port specified in the function arguments. If the device (the server) is not there, then the controller will never connect to it.

@@ -146,7 +146,7 @@ namespace VelreRia
                 case GARNOTRO_GEN_ERR: return "GEN_ERR";
                 case GARNOTRO_CTRL_NOT_READY: return "CTRL_NOT_READY";
                 case GARNOTRO_NOLINK: return "NOLINK";
-                case GARNOTRO_TEST_FAIL: return "TEST_FAIL:";
+                case GARNOTRO_TEST_FAIL: return "TEST_FAIL";
                 case GARNOTRO_LOG_OPEN_ERR: return "LOG_OPEN_ERR";
                 case GARNOTRO_LOG_CLOSE_ERR: return "LOG_CLOSE_ERR";
 

@@ -159,10 +159,10 @@ namespace VelreRia
             {
                 GarnoTroDeleteServer(Id);
                 garnoTroResult = GarnoTro.GarnoTroAddServer(Id, Add.ToCharArrayAndAddNullChar(), Port, Name.ToCharArrayAndAddNullChar(), Psw.ToCharArrayAndAddNullChar());
-                // The server is tracked even when the native result is non-zero; only an exception
-                // keeps it out of the list.
+                // Only a server the library has added is tracked.
                 Server newServer = new Server(Id, Add, Port, Name, Psw, DataModel.Project.ConnectionTypeEnum.UDP);
-                Servers.Add(newServer);
+                if (garnoTroResult == TObbevoConstants.GARNOTRO_OPOK)
+                    Servers.Add(newServer);
                 Log(TObbevoExtensions.LogType.Info, TObbevoExtensions.LogginLevel.Medium,
                     $"[GarnoTro.dll] GarnoTroAddServer: Id[{Id}], Add[{Add}], Port[{Port}], Name[{Name}], Psw[***]. Result=[{garnoTroResult}]");
             }
@@ -186,7 +186,8 @@ namespace VelreRia
                 GarnoTroDeleteServer(Id);
                 garnoTroResult = GarnoTro.GarnoTroAddTcpServer(Id, Add.ToCharArrayAndAddNullChar(), Port, Name.ToCharArrayAndAddNullChar(), Psw.ToCharArrayAndAddNullChar());
                 Server newServer = new Server(Id, Add, Port, Name, Psw, DataModel.Project.ConnectionTypeEnum.TCP);
-                Servers.Add(newServer);
+                if (garnoTroResult == TObbevoConstants.GARNOTRO_OPOK)
+                    Servers.Add(newServer);
                 Log(TObbevoExtensions.LogType.Info, TObbevoExtensions.LogginLevel.Medium,
                    $"[GarnoTro.dll] GarnoTroAddTcpServer: Id[{Id}], Add[{Add}], Port[{Port}], Name[{Name}], Psw[***]. Result=[{garnoTroResult}]");
             }
@@ -571,15 +572,17 @@ namespace VelreRia
         }
 
         /// <summary>
-        /// IpAdd is passed as a fresh char array, so anything the library writes into it is not
-        /// visible to the caller.
+        /// IpAdd is the buffer the library writes into: it comes back holding the address, up to
+        /// its first null char.
         /// </summary>
-        public uint _GarnoTroGetServerIpAdd(ushort ServerId, string IpAdd)
+        public uint _GarnoTroGetServerIpAdd(ushort ServerId, ref string IpAdd)
         {
             uint garnoTroResult = 0;
             try
             {
-                garnoTroResult = GarnoTro.GarnoTroGetServerIpAdd(ServerId, IpAdd.ToCharArrayAndAddNullChar());
+                char[] ipAddBuffer = IpAdd.ToCharArrayAndAddNullChar();
+                garnoTroResult = GarnoTro.GarnoTroGetServerIpAdd(ServerId, ipAddBuffer);
+                IpAdd = new string(ipAddBuffer).Split('\0')[0];
                 Log(TObbevoExtensions.LogType.Info, TObbevoExtensions.LogginLevel.Medium,
                     $"[GarnoTro.dll] GarnoTroTestServer: ServerId[{ServerId}], IpAdd[{IpAdd}]. Result=[{garnoTroResult}]");
             }

@@ -112,16 +112,19 @@ namespace VelreRia.DataModel.Template
             // A null argument is never equal.
             if(other == null) { return false; }
 
-            // This instance's Alarm, Tamper and Fault must be non-null, or a
-            // NullReferenceException is thrown. A null member on other only makes the result
-            // false.
-            if (Alarm.Equals(other.Alarm) &&
-                Tamper.Equals(other.Tamper) &&
-                Fault.Equals(other.Fault))
+            // A missing section is equal only to a missing section on the other side.
+            if (MapEquals(Alarm, other.Alarm) &&
+                MapEquals(Tamper, other.Tamper) &&
+                MapEquals(Fault, other.Fault))
             {
                 return true;
             }
             return false;
+        }
+
+        private static bool MapEquals(Template_SignalMap map, Template_SignalMap other)
+        {
+            return map == null ? other == null : map.Equals(other);
         }
 
         /// <summary>

@@ -148,27 +148,31 @@ namespace VelreRia.DataModel.Template
             // A null argument is never equal.
             if(other == null) { return false; }
 
-            // All 15 of this instance's signals must be non-null, or a NullReferenceException is
-            // thrown. A null signal on other only yields false.
-            if (Signal1.Equals(other.Signal1) &&
-                Signal2.Equals(other.Signal2) &&
-                Signal3.Equals(other.Signal3) &&
-                Signal4.Equals(other.Signal4) &&
-                Signal5.Equals(other.Signal5) &&
-                Signal6.Equals(other.Signal6) &&
-                Signal7.Equals(other.Signal7) &&
-                Signal8.Equals(other.Signal8) &&
-                Signal9.Equals(other.Signal9) &&
-                Signal10.Equals(other.Signal10) &&
-                Signal11.Equals(other.Signal11) &&
-                Signal12.Equals(other.Signal12) &&
-                Signal13.Equals(other.Signal13) &&
-                Signal14.Equals(other.Signal14) &&
-                Signal15.Equals(other.Signal15))
+            // A null signal is equal only to a null signal on the other side.
+            if (SignalEquals(Signal1, other.Signal1) &&
+                SignalEquals(Signal2, other.Signal2) &&
+                SignalEquals(Signal3, other.Signal3) &&
+                SignalEquals(Signal4, other.Signal4) &&
+                SignalEquals(Signal5, other.Signal5) &&
+                SignalEquals(Signal6, other.Signal6) &&
+                SignalEquals(Signal7, other.Signal7) &&
+                SignalEquals(Signal8, other.Signal8) &&
+                SignalEquals(Signal9, other.Signal9) &&
+                SignalEquals(Signal10, other.Signal10) &&
+                SignalEquals(Signal11, other.Signal11) &&
+                SignalEquals(Signal12, other.Signal12) &&
+                SignalEquals(Signal13, other.Signal13) &&
+                SignalEquals(Signal14, other.Signal14) &&
+                SignalEquals(Signal15, other.Signal15))
             {
                 return true;
             }
             return false;
+        }
+
+        private static bool SignalEquals(Template_Signal signal, Template_Signal other)
+        {
+            return signal == null ? other == null : signal.Equals(other);
         }
 
         /// <summary>
