@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using VelreRia;
 using VelreRia.DataModel.Project;
 using VelreRia.DataModel.Template;
+using VelreRia.Model.Project;
 using VideoOS.Platform;
 using VideoOS.Platform.Messaging;
 using WelvaZa.Admin;
@@ -193,6 +194,31 @@ namespace WelvaZa.Tests
                 Assert.Equal("Line cut", table.Rows[1].Cells[1].Value);
                 click("button_Save");
                 Assert.Null(board.SignalMap);
+            }
+
+            // A zone of another board, without a map of its own, shows the board's map; saved, the zone keeps what was shown.
+            var zone = new Project_Zone(2, 7);
+            zone.Refresh();
+            using (var form = new SignalMapForm { project_Board = board, project_Zone = zone })
+            {
+                form.Init();
+                form.Show();
+                ((Button)form.Controls.Find("button_Save", true)[0]).PerformClick();
+                Assert.Equal("Line cut", zone.GetSignalMapUsed().GetLevel(SignalType.alarm, 2));
+            }
+
+            // A board with neither a map nor a template shows an empty table, also after Default, and saves it.
+            var bare = new Project_Board { PartNumber = 9, Name = "Unknown board" };
+            using (var form = new SignalMapForm { project_Board = bare })
+            {
+                form.Init();
+                form.Show();
+                var table = (DataGridView)form.Controls.Find("dgv_SignalMap", true)[0];
+                Assert.Equal(45, table.Rows.Count);
+                ((Button)form.Controls.Find("button_Default", true)[0]).PerformClick();
+                Assert.Equal(45, table.Rows.Count);
+                ((Button)form.Controls.Find("button_Save", true)[0]).PerformClick();
+                Assert.Null(bare.SignalMap);
             }
         }
     }

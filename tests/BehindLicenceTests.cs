@@ -94,7 +94,8 @@ namespace WelvaZa.Tests
         [Fact]
         public void Discovery_ZonesAndOrdinarySectorsOfTheServerBecomeItems_ExistingOnesTakeTheControllerNameAndPart()
         {
-            const string field = "server 4001\nzone 0 1 0 1 1 1 1 North gate\nzone 1 2 0 2 1 1 2 North fence\nzone 2 2 1 1 1 1 1 East fence\n" +
+            // A name read from the controller may hold braces.
+            const string field = "server 4001\nzone 0 1 0 1 1 1 1 North gate\nzone 1 2 0 2 1 1 2 North fence\nzone 2 2 1 1 1 1 1 East {fence}\n" +
                 "area 0 0 1,3 Perimeter\narea 1 0 2 Buildings\n" +
                 "sector 1 1 0,1 North side\nsector 2 1 2 East side\nsector 3 2 - Keypad\n";
             using (LicensedRun(field))
@@ -105,8 +106,8 @@ namespace WelvaZa.Tests
                 Dictionary<string, Item> zones = Items(WelvaZaDefinition.WelvaZa_ZonaDetectorKind).ToDictionary(z => z.Properties["ZONE_ID"]);
                 Assert.Equal(new[] { "0", "1", "2" }, zones.Keys.OrderBy(k => k));
                 Assert.All(zones.Values, z => Assert.Equal(ServerObjectId, z.FQID.ParentId));
-                Assert.Equal(new[] { "North gate", "Zone 1", "East fence" }, new[] { zones["0"].Name, zones["1"].Name, zones["2"].Name });
-                Assert.Equal(new[] { "North gate", "North fence", "East fence" }, zones.Values.OrderBy(z => z.Properties["ZONE_ID"]).Select(z => z.Properties["ZONE_NAME_OBBEVO"]));
+                Assert.Equal(new[] { "North gate", "Zone 1", "East {fence}" }, new[] { zones["0"].Name, zones["1"].Name, zones["2"].Name });
+                Assert.Equal(new[] { "North gate", "North fence", "East {fence}" }, zones.Values.OrderBy(z => z.Properties["ZONE_ID"]).Select(z => z.Properties["ZONE_NAME_OBBEVO"]));
                 Assert.Equal(new[] { "1", "2", "2" }, zones.Values.OrderBy(z => z.Properties["ZONE_ID"]).Select(z => z.Properties["ZONE_PART_NUMBER"]));
 
                 Dictionary<string, Item> sectors = Items(WelvaZaDefinition.WelvaZa_SectorKind).ToDictionary(s => s.Properties["SECTOR_ID"]);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Xml.Linq;
 using LicenseManagerLib;
 using VelreRia;
 using VideoOS.Platform;
@@ -22,7 +23,15 @@ namespace WelvaZa.Tests
         [Fact]
         public void Start_LoadsTreeRefusesLicenceAndConnectsOnlyTheValidEnabledController()
         {
-            using (PluginRun run = new PluginRun())
+            // The controller library's saved settings, with a user name that holds braces.
+            using (PluginRun run = new PluginRun(beforeStart: r =>
+            {
+                XDocument config = XDocument.Load(r.ConfigPath);
+                FQID fqid = new FQID(EnvironmentManager.Instance.MasterSite.ServerId, WelvaZaDefinition.WelvaZa_PluginId, WelvaZaDefinition.WelvaZa_GarnoTroObjectId, FolderType.No, WelvaZaDefinition.WelvaZa_GarnoTroKind);
+                config.Root.Add(new XElement("Item", new XAttribute("PluginId", WelvaZaDefinition.WelvaZa_PluginId), new XAttribute("Name", "GarnoTro"), XElement.Parse(fqid.ToXmlNode().OuterXml),
+                    new XElement("Property", new XAttribute("Key", GarnoTroItemClass._KEY_REG_GARNOTRO_NAME), new XAttribute("Value", "ctrl{1}"))));
+                config.Save(r.ConfigPath);
+            }))
             {
                 Assert.Equal(4, run.Host.Nodes.Count);
                 Assert.All(run.Host.Nodes, n => Assert.NotEmpty(n.MapIconDictionary));

@@ -137,7 +137,7 @@ namespace WelvaZa.Tests
         {
             Assert.Equal("", Utility_Convertion.SerializeListObjectId(null));
             Assert.Empty(Utility_Convertion.DeserializeListObjectId(null));
-            Assert.Equal(new[] { "" }, Utility_Convertion.DeserializeListObjectId(""));
+            Assert.Empty(Utility_Convertion.DeserializeListObjectId(""));
         }
     }
 }

@@ -6,6 +6,12 @@ namespace WelvaZa.Admin
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                MessageClose();
+                if (_message_Background_Admin_Setting_CommunicationCommand != null)
+                    _message_Background_Admin_Setting_CommunicationCommand.ConnectionStateChangedEvent -= OnCommunicationConnectionStateChangedEvent;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -16,9 +22,10 @@ namespace WelvaZa.Admin
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(GarnoTroUserConotrol));
-            this.imageList_button = new System.Windows.Forms.ImageList();
-            this.imageList_Status = new System.Windows.Forms.ImageList();
-            this.toolTip = new System.Windows.Forms.ToolTip();
+            this.components = new System.ComponentModel.Container();
+            this.imageList_button = new System.Windows.Forms.ImageList(this.components);
+            this.imageList_Status = new System.Windows.Forms.ImageList(this.components);
+            this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.button_Save = new System.Windows.Forms.Button();
             this.pictureBox5 = new System.Windows.Forms.PictureBox();
             this.pictureBox4 = new System.Windows.Forms.PictureBox();

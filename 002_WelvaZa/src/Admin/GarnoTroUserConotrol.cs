@@ -303,7 +303,7 @@ namespace WelvaZa.Admin
         }
         /// <summary>
         /// This only unregisters the feedback filter; the connection and the state-change handler
-        /// stay in place.
+        /// stay in place until the page is disposed.
         /// </summary>
         public void MessageClose()
         {

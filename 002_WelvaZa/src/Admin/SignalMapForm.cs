@@ -106,60 +106,60 @@ namespace WelvaZa.Admin
                 string temp = "Alarm ";
                 // Only the second argument is stored. The label is display text built from the
                 // group name and signal number, and its exact text does not matter to ReadTable.
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 1), signalMap.Alarm.Signal1.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 2), signalMap.Alarm.Signal2.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 3), signalMap.Alarm.Signal3.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 4), signalMap.Alarm.Signal4.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 5), signalMap.Alarm.Signal5.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 6), signalMap.Alarm.Signal6.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 7), signalMap.Alarm.Signal7.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 8), signalMap.Alarm.Signal8.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 9), signalMap.Alarm.Signal9.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 10), signalMap.Alarm.Signal10.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 11), signalMap.Alarm.Signal11.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 12), signalMap.Alarm.Signal12.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 13), signalMap.Alarm.Signal13.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 14), signalMap.Alarm.Signal14.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 15), signalMap.Alarm.Signal15.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 1), signalMap.Alarm?.Signal1?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 2), signalMap.Alarm?.Signal2?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 3), signalMap.Alarm?.Signal3?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 4), signalMap.Alarm?.Signal4?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 5), signalMap.Alarm?.Signal5?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 6), signalMap.Alarm?.Signal6?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 7), signalMap.Alarm?.Signal7?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 8), signalMap.Alarm?.Signal8?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 9), signalMap.Alarm?.Signal9?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 10), signalMap.Alarm?.Signal10?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 11), signalMap.Alarm?.Signal11?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 12), signalMap.Alarm?.Signal12?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 13), signalMap.Alarm?.Signal13?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 14), signalMap.Alarm?.Signal14?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 15), signalMap.Alarm?.Signal15?.Description);
 
                 temp = "Tamper ";
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 1), signalMap.Tamper.Signal1.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 2), signalMap.Tamper.Signal2.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 3), signalMap.Tamper.Signal3.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 4), signalMap.Tamper.Signal4.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 5), signalMap.Tamper.Signal5.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 6), signalMap.Tamper.Signal6.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 7), signalMap.Tamper.Signal7.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 8), signalMap.Tamper.Signal8.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 9), signalMap.Tamper.Signal9.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 10), signalMap.Tamper.Signal10.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 11), signalMap.Tamper.Signal11.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 12), signalMap.Tamper.Signal12.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 13), signalMap.Tamper.Signal13.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 14), signalMap.Tamper.Signal14.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 15), signalMap.Tamper.Signal15.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 1), signalMap.Tamper?.Signal1?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 2), signalMap.Tamper?.Signal2?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 3), signalMap.Tamper?.Signal3?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 4), signalMap.Tamper?.Signal4?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 5), signalMap.Tamper?.Signal5?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 6), signalMap.Tamper?.Signal6?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 7), signalMap.Tamper?.Signal7?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 8), signalMap.Tamper?.Signal8?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 9), signalMap.Tamper?.Signal9?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 10), signalMap.Tamper?.Signal10?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 11), signalMap.Tamper?.Signal11?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 12), signalMap.Tamper?.Signal12?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 13), signalMap.Tamper?.Signal13?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 14), signalMap.Tamper?.Signal14?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 15), signalMap.Tamper?.Signal15?.Description);
 
                 temp = "Fault ";
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 1), signalMap.Fault.Signal1.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 2), signalMap.Fault.Signal2.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 3), signalMap.Fault.Signal3.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 4), signalMap.Fault.Signal4.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 5), signalMap.Fault.Signal5.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 6), signalMap.Fault.Signal6.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 7), signalMap.Fault.Signal7.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 8), signalMap.Fault.Signal8.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 9), signalMap.Fault.Signal9.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 10), signalMap.Fault.Signal10.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 11), signalMap.Fault.Signal11.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 12), signalMap.Fault.Signal12.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 13), signalMap.Fault.Signal13.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 14), signalMap.Fault.Signal14.Description);
-                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 15), signalMap.Fault.Signal15.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 1), signalMap.Fault?.Signal1?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 2), signalMap.Fault?.Signal2?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 3), signalMap.Fault?.Signal3?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 4), signalMap.Fault?.Signal4?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 5), signalMap.Fault?.Signal5?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 6), signalMap.Fault?.Signal6?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 7), signalMap.Fault?.Signal7?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 8), signalMap.Fault?.Signal8?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 9), signalMap.Fault?.Signal9?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 10), signalMap.Fault?.Signal10?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 11), signalMap.Fault?.Signal11?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 12), signalMap.Fault?.Signal12?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 13), signalMap.Fault?.Signal13?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 14), signalMap.Fault?.Signal14?.Description);
+                dgv_SignalMap.Rows.Add(string.Format(temp + " {0}", 15), signalMap.Fault?.Signal15?.Description);
             }
             catch (Exception ex)
             {
-                // The exception is logged and swallowed. The grid keeps whatever rows were added
-                // before the failure, which may be fewer than the 45 that ReadTable reads.
+                // A missing section or signal gives an empty row, so all 45 rows that ReadTable
+                // reads are written; anything else is logged and swallowed.
                 WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "[SignalMap] LoadTabel failed." + ex);
             }
         }
@@ -306,10 +306,10 @@ namespace WelvaZa.Admin
             VelreRia.DataModel.Template.Template_BoardSignalMap signalMap = ReadTable();
            
 
-            // Equals decides whether the edited table differs from the template. A table that
-            // matches it is not stored: SignalMap is set to null instead, so only changes are
-            // kept. For a board, LoadSignalMap then falls back to TemplateSignalMap.
-            if (!signalMap.Equals(project_Board.TemplateSignalMap))
+            // Equals decides whether the edited table differs from the template of the object
+            // edited. A table that matches it is not stored: SignalMap is set to null instead, so
+            // only changes are kept. For a board, LoadSignalMap then falls back to TemplateSignalMap.
+            if (!signalMap.Equals(project_Zone != null ? project_Zone.TemplateSignalMap : project_Board.TemplateSignalMap))
             {
                 if (project_Zone != null)
                     project_Zone.SignalMap = signalMap;

@@ -8,14 +8,14 @@ namespace WelvaZa.Background
     {
         /// <summary>
         /// Splits a semicolon-joined id list; a null input throws inside the try, is logged, and an
-        /// empty list is returned. An empty string yields one empty entry.
+        /// empty list is returned. An empty string yields an empty list.
         /// </summary>
         public static List<String> DeserializeListObjectId(string listSerialized)
         {
             List<String> _listObjectid = new List<String>();
             try
             {
-                _listObjectid = listSerialized.Split(';').ToList();
+                _listObjectid = listSerialized.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             }
             catch (Exception e)
             {

@@ -506,6 +506,10 @@ namespace WelvaZa.Background
             Background_Client_messageCommunication_Background_Client.UnRegisterCommunicationFilter(_objCommand_Background_Client);
             Background_AdminSettings_messageCommunication.UnRegisterCommunicationFilter(_objCommand_Background_Admin_Settings);
             _messageCommunication_Background_AdminServer.UnRegisterCommunicationFilter(_objCommand_Background_Admin_Server);
+            Background_Client_messageCommunication_Background_Client.ConnectionStateChangedEvent -= Background_Client_ConnectionStateChangedEvent;
+            Background_AdminSettings_messageCommunication.ConnectionStateChangedEvent -= Background_AdminSettings_ConnectionStateChangedEvent;
+            _messageCommunication_Background_AdminServer.ConnectionStateChangedEvent -= Background_AdminServer_ConnectionStateChangedEvent;
+            _timerViewDiagnostic?.Dispose();
 
             EnvironmentManager.Instance.UnRegisterReceiver(_event_GarnoTro_ConfigChangedEvent);
             EnvironmentManager.Instance.UnRegisterReceiver(_event_Server_ConfigChangedEvent);
@@ -687,7 +691,7 @@ namespace WelvaZa.Background
                     uint res = VELRERIALIB.GarnoTroInit(systemItem.GarnoTroItem.Item_GarnoTroPort, systemItem.GarnoTroItem.Item_GarnoTroName, systemItem.GarnoTroItem.Item_GarnoTroPassword);
                     if (res == 0)
                     {
-                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,string.Format(logMessage + ": " + systemItem.GarnoTroItem.ToString_ConfigParameters() + ". Success!"));
+                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,logMessage + ": " + systemItem.GarnoTroItem.ToString_ConfigParameters() + ". Success!");
                         VELRERIALIB._GarnoTroOpenLog(AppSettings.GARNOTRO_PATH_LOG);
                         systemItem.GarnoTroItem.GarnoTro_StatusChanged(eGarnoTroStatus.Connected);
                     }
@@ -696,7 +700,7 @@ namespace WelvaZa.Background
                         if (!systemItem.IsStatus_GarnoTroNotInitialized)
                         {
                             systemItem.IsStatus_GarnoTroNotInitialized = true;
-                            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,string.Format(logMessage + ": failed. " + systemItem.GarnoTroItem.ToString_ConfigParameters() + "  are wrong . Disconnect GarnoTro and All Servers. Wait 10s to retry... "));
+                            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,logMessage + ": failed. " + systemItem.GarnoTroItem.ToString_ConfigParameters() + "  are wrong . Disconnect GarnoTro and All Servers. Wait 10s to retry... ");
                             systemItem.SetToDisconnected(eServerStatusDetail.Disconnected);
                         }
                         _stopEvent.WaitOne(TimeSpan.FromSeconds(10));
@@ -743,7 +747,7 @@ namespace WelvaZa.Background
                         if (!serverItem.Server_IsValidConnectionConfig())
                         {
                             if (!serverItem.IsStatus_MissingConfigurationParameters)
-                                WelvaZaDefinition.Log(LogType.Warn, LogginLevel.Medium, string.Format(logMessage + ": SERVER[" + sStr +"] configuration is not valid. Please configure all fields via 'Management Client"));
+                                WelvaZaDefinition.Log(LogType.Warn, LogginLevel.Medium, logMessage + ": SERVER[" + sStr +"] configuration is not valid. Please configure all fields via 'Management Client");
                             serverItem.IsStatus_MissingConfigurationParameters = true;
                             serverItem.Server_Disconnected(false, eServerStatusDetail.Disconnected_MissingConfigurationParameters);
                             continue;
@@ -783,12 +787,12 @@ namespace WelvaZa.Background
                             if (!serverItem.IsStatus_AddServerFailed)
                             {
                                 serverItem.IsStatus_AddServerFailed = true;
-                              WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,string.Format("<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] " + commandStr +" " + string.Format("Add[{0}], Port[{1}], Name[{2}], Psw[{3}] - result[{4}] FAILED", tcpIpAddress, tcpIpPort, tcpIpUsername, "****", TObbevoConstants.Print(res))));
+                              WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,"<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] " + commandStr +" " + string.Format("Add[{0}], Port[{1}], Name[{2}], Psw[{3}] - result[{4}] FAILED", tcpIpAddress, tcpIpPort, tcpIpUsername, "****", TObbevoConstants.Print(res)));
                                 serverItem.Server_Disconnected(true, eServerStatusDetail.Disconnected_AddServerFailed);
                             }
                             continue;
                         }
-                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,string.Format("<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] "+commandStr + string.Format("Add[{0}], Port[{1}], Name[{2}], Psw[{3}] - result[{4}] SUCCESS", tcpIpAddress, tcpIpPort, tcpIpUsername, "****", TObbevoConstants.Print(res))));
+                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,"<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] "+commandStr + string.Format("Add[{0}], Port[{1}], Name[{2}], Psw[{3}] - result[{4}] SUCCESS", tcpIpAddress, tcpIpPort, tcpIpUsername, "****", TObbevoConstants.Print(res)));
 
                         serverItem.Server_Disconnected(true, eServerStatusDetail.ConnectionInProgress);
                         serverItem.ItemTemp_Server_IsAdded = true;
@@ -799,7 +803,7 @@ namespace WelvaZa.Background
                     }
                     catch (Exception e)
                     {
-                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,string.Format(logMessage + ": SERVER[" + sStr + "] failed. Exception " + e.ToString()));
+                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,logMessage + ": SERVER[" + sStr + "] failed. Exception " + e.ToString());
                         continue;
                     }
                 }
@@ -824,7 +828,7 @@ namespace WelvaZa.Background
                         {
                             if ((DateTime.Now - serverItem.LastSigReceived).TotalSeconds > AppSettings.SIG_THRESHOLD_SEC)
                             {
-                                WelvaZaDefinition.Log(LogType.Error, LogginLevel.High,string.Format(string.Format("SERVER[{0}] Change status[{1} -> {2}]. Since {3} s, the periodic signals have not received. Last signal received:{4}", sStr, serverItem.ItemTemp_Server_State, eServerStatus.Connected, AppSettings.SIG_THRESHOLD_SEC, serverItem.LastSigReceived)));
+                                WelvaZaDefinition.Log(LogType.Error, LogginLevel.High,string.Format("SERVER[{0}] Change status[{1} -> {2}]. Since {3} s, the periodic signals have not received. Last signal received:{4}", sStr, serverItem.ItemTemp_Server_State, eServerStatus.Connected, AppSettings.SIG_THRESHOLD_SEC, serverItem.LastSigReceived));
                                 serverItem.Server_Disconnected(true, eServerStatusDetail.Disconnected_PeriodicSigNotReceived);
                             }
                             if (!serverItem.ItemTemp_Server_IsRequestReadObjectsOBBEVO)
@@ -856,7 +860,7 @@ namespace WelvaZa.Background
                         {
                             if (serverItem.ItemTemp_Server_State != eServerStatus.Connected)
                             {
-                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, sStr, serverItem.ItemTemp_Server_State, eServerStatus.Connected)));
+                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, sStr, serverItem.ItemTemp_Server_State, eServerStatus.Connected));
                                 serverItem.Server_Connected();
                                 newAcquisitionTrigged = true;
                             }
@@ -865,7 +869,7 @@ namespace WelvaZa.Background
                         {
                             if (serverItem.ItemTemp_Server_State != eServerStatus.Disconnected)
                             {
-                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, sStr, serverItem.ItemTemp_Server_State, eServerStatus.Disconnected)));
+                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, sStr, serverItem.ItemTemp_Server_State, eServerStatus.Disconnected));
                                 serverItem.Server_Disconnected(true, eServerStatusDetail.Disconnected_AcquisitionPhase);
                                 continue;
                             }
@@ -1058,7 +1062,7 @@ namespace WelvaZa.Background
                                         WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("{0}: SERVER[{1}] Type[{2}] LastSigReceived[{3}]", logMessage, serverItem.Item_Server_Name, garnoTroSignal.SigType, serverItem.LastSigReceived));
                                         if (serverItem.ItemTemp_Server_State != eServerStatus.Connected)
                                         {
-                                            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,string.Format(string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, serverItem.Item_Server_Name, serverItem.ItemTemp_Server_State, eServerStatus.Connected)));
+                                            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, serverItem.Item_Server_Name, serverItem.ItemTemp_Server_State, eServerStatus.Connected));
                                             serverItem.Server_Connected();
                                         }
                                         ZoneItemClass zoneItem = serverItem.ZoneItems.Where(x => x.Item_Zone_Id == zoneId).FirstOrDefault();
@@ -1125,13 +1129,13 @@ namespace WelvaZa.Background
                 sigType == TObbevoSigType.dstZoneSt         //12
                 ) {
                 if (VELRERIALIB.GarnoTroAlarmChangeStateEv(sigType))
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(logMessage + ": Signal on ZoneId: " + zoneIdStr));
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": Signal on ZoneId: " + zoneIdStr);
                 else if (sigType == TObbevoSigType.dstModeChange)
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(logMessage + ": Mode change on Zone: " + zoneIdStr));
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": Mode change on Zone: " + zoneIdStr);
                 else if (sigType == TObbevoSigType.dstSecLevChg)
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(logMessage + ": SecLevel change on Zone: " + zoneIdStr));
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": SecLevel change on Zone: " + zoneIdStr);
                 else if (sigType == TObbevoSigType.dstZoneSt)
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format(logMessage + ": State Zone: " + zoneIdStr));
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": State Zone: " + zoneIdStr);
 
                 ServerItemClass serverItem = systemItem.ServerItems.Where(x => x.Item_Server_Id == serverId).FirstOrDefault();
                 if (serverItem == null)
@@ -1176,15 +1180,15 @@ namespace WelvaZa.Background
                 switch (sigType)
                 {
                     case TObbevoSigType.dstCmdOut: //9
-                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, string.Format(logMessage + ": Command Out for: " + zoneIdStr));
+                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, logMessage + ": Command Out for: " + zoneIdStr);
                         break;
                     case TObbevoSigType.dstResult: //11
-                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, string.Format(logMessage + ": Command Result " + TObbevoConstants.Print((uint)garnoTroSignal.Result) + " for: " + zoneIdStr));
+                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, logMessage + ": Command Result " + TObbevoConstants.Print((uint)garnoTroSignal.Result) + " for: " + zoneIdStr);
                         break;
                     default:
-                        WelvaZaDefinition.Log(LogType.Warn, LogginLevel.High,string.Format(
+                        WelvaZaDefinition.Log(LogType.Warn, LogginLevel.High,
                             string.Format("{0}: Sign[{1}] is NOT Managed. _GarnoTroGetSignal() - result[{2}], DateTime[{3}], ServerId[{4}], ", logMessage, sigType, resultGetSignal, garnoTroSignal.DateTime, garnoTroSignal.Zone.ServerId) +
-                            string.Format("Zone[{0}] ZoneName[{1}], SigType[{2}-{3}] Mode[{4}] State[{5}] SecLevel[{6}] Level[{7}]", garnoTroSignal.Zone.ZoneId, zoneName, garnoTroSignal.SigType, sigType.ToString(), mode, state, secLevel, level)));
+                            string.Format("Zone[{0}] ZoneName[{1}], SigType[{2}-{3}] Mode[{4}] State[{5}] SecLevel[{6}] Level[{7}]", garnoTroSignal.Zone.ZoneId, zoneName, garnoTroSignal.SigType, sigType.ToString(), mode, state, secLevel, level));
                         break;
                 }
             }
@@ -1292,7 +1296,7 @@ namespace WelvaZa.Background
                                                         ServerItemClass serverItem = systemItem.ServerItems.Where(x => x.VMS_ObjectID == request_AlignConfiguration.Server_ObjectId).FirstOrDefault();
                                                         if (serverItem != null)
                                                         {
-                                                            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, string.Format("request_AlignConfiguration for SERVER[" + serverItem.Item_Server_Name + "]"));
+                                                            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, "request_AlignConfiguration for SERVER[" + serverItem.Item_Server_Name + "]");
                                                             serverItem.UpdateRequestToAlign(true);
                                                             serverItem.Server_TrasmitStatusToManagementClient();
                                                         }
@@ -1310,7 +1314,7 @@ namespace WelvaZa.Background
                                                             ServerItemClass serverItem = systemItem.ServerItems.Where(x => x.VMS_ObjectID == request_CleanConfiguration.Server_ObjectId).FirstOrDefault();
                                                             if (serverItem != null)
                                                             {
-                                                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, string.Format("request_CleanConfiguration for SERVER[" + serverItem.Item_Server_Name + "]"));
+                                                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, "request_CleanConfiguration for SERVER[" + serverItem.Item_Server_Name + "]");
                                                                 serverItem.UpdateRequestToClean(true);
                                                                 _THREAD_MAIN_REQUEST_CLEAN_SERVER = true;
                                                                 serverItem.Server_TrasmitStatusToManagementClient();
@@ -1385,10 +1389,10 @@ namespace WelvaZa.Background
                                                                             }
                                                                             else
                                                                             {
-                                                                                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,string.Format($"Commands [Sector_Request] SERVER[{sectorItem.ServerItem.Item_Server_Name}] SECTOR[{sectorItem.Item_Sector_Id}] command Not supported"));
+                                                                                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,$"Commands [Sector_Request] SERVER[{sectorItem.ServerItem.Item_Server_Name}] SECTOR[{sectorItem.Item_Sector_Id}] command Not supported");
                                                                             }
                                                                             SetView(newSystemView);
-                                                                            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,string.Format($"Commands [Sector_Request] SERVER[{sectorItem.ServerItem.Item_Server_Name}] SECTOR[{sectorItem.Item_Sector_Id}] command[{request_Sector.CommandType}] completed"));                                                                        }
+                                                                            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,$"Commands [Sector_Request] SERVER[{sectorItem.ServerItem.Item_Server_Name}] SECTOR[{sectorItem.Item_Sector_Id}] command[{request_Sector.CommandType}] completed");                                                                        }
                                                                         else
                                                                         {
                                                                             // ---> Zone <---
@@ -1427,10 +1431,10 @@ namespace WelvaZa.Background
                                                                                 }
                                                                                 else
                                                                                 {
-                                                                                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format($"Commands [Zone_Request] SERVER[" + zoneItem.Server_Name + "] ZONE/DETECTOR[" + zoneItem.Item_Zone_Name + "] command Not supported"));
+                                                                                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, $"Commands [Zone_Request] SERVER[" + zoneItem.Server_Name + "] ZONE/DETECTOR[" + zoneItem.Item_Zone_Name + "] command Not supported");
                                                                                 }
                                                                                 SetView(newSystemView);
-                                                                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format($"Commands [Zone_Request] SERVER[{zoneItem.Server_Name}] ZONE/DETECTOR[{zoneItem.Item_Zone_Name}] command[{request_Zone.CommandType}] completed"));
+                                                                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, $"Commands [Zone_Request] SERVER[{zoneItem.Server_Name}] ZONE/DETECTOR[{zoneItem.Item_Zone_Name}] command[{request_Zone.CommandType}] completed");
                                                                             }
                                                                             else
                                                                             {
@@ -1455,10 +1459,10 @@ namespace WelvaZa.Background
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format($"Commands [Cabinet_Request] CABINET[" + cabinetItem.Item_Cabinet_Name + "] command Not supported"));
+                                                                                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, $"Commands [Cabinet_Request] CABINET[" + cabinetItem.Item_Cabinet_Name + "] command Not supported");
                                                                                     }
                                                                                     SetView(newSystemView);
-                                                                                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format($"Commands [Cabinet_Request] CABINET[{cabinetItem.Item_Cabinet_Name}] command[{request_Cabinet.CommandType}] completed"));                                                                            
+                                                                                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, $"Commands [Cabinet_Request] CABINET[{cabinetItem.Item_Cabinet_Name}] command[{request_Cabinet.CommandType}] completed");                                                                            
                                                                                 }
                                                                             }
                                                                         }
@@ -1555,6 +1559,9 @@ namespace WelvaZa.Background
                 _thread.Join();
             }
             _THREAD_MAIN_STOP = false;
+            // The stop signal above is for the old thread only: the new one must wait its full
+            // retry times.
+            _stopEvent.Reset();
             _thread = new Thread(Run);
             _thread.Name = "OBBEVO Manager";
             WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,sStr + " Started!");

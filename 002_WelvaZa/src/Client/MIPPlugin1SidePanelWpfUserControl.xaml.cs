@@ -83,7 +83,11 @@ namespace WelvaZa.Client
         }
         public override void Close()
         {
-
+            if (_message_Background_CommunicationCommand == null)
+                return;
+            _message_Background_CommunicationCommand.ConnectionStateChangedEvent -= OnCommunicationConnectionStateChangedEvent;
+            _message_Background_CommunicationCommand.UnRegisterCommunicationFilter(_objCommand_Background);
+            _objCommand_Background = null;
         }
 	    /// <summary>
 	    /// Called off the UI thread, hence every control change goes through its Dispatcher. The
@@ -166,7 +170,7 @@ namespace WelvaZa.Client
 		    try
 		    {
 			    DataModel.Communication.Client_Request_CurrentViewMode ClientCommand = new DataModel.Communication.Client_Request_CurrentViewMode(GetSmartClientUserLogged());
-			    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[WelvaZaClient] User[" + ClientCommand.UserLogged.UserName + "] Send Command: Send_Request_RequestViewMode()"));
+			    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, "[WelvaZaClient] User[" + ClientCommand.UserLogged.UserName + "] Send Command: Send_Request_RequestViewMode()");
 
 			    _message_Background_CommunicationCommand.TransmitMessage(new VideoOS.Platform.Messaging.Message(DataModel.Communication.Client_CommunicationChannelClass.MessageId_Client_CommandLine, ClientCommand), null, null, null);
 		    }
@@ -175,42 +179,52 @@ namespace WelvaZa.Client
 			    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, String.Format("[WelvaZaClient] Failed Send Command: Request_CurrentViewMode() ." + ex));
 		    }
 	    }
-	    void Send_Request_RequestViewDiagnostic()
+	    /// <summary>
+	    /// True when the request was sent.
+	    /// </summary>
+	    bool Send_Request_RequestViewDiagnostic()
 	    {
 		    if (_message_Background_CommunicationCommand.IsConnected == false)
 		    {
-			    return;
+			    return false;
 		    }
 
 		    try
 		    {
 			    DataModel.Communication.Client_Request_ViewDiagnostic ClientCommand = new DataModel.Communication.Client_Request_ViewDiagnostic(GetSmartClientUserLogged());
-			    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[WelvaZaClient] User[" + ClientCommand.UserLogged.UserName + "] Send Command: Request_ViewDiagnostic()"));
+			    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, "[WelvaZaClient] User[" + ClientCommand.UserLogged.UserName + "] Send Command: Request_ViewDiagnostic()");
 
 			    _message_Background_CommunicationCommand.TransmitMessage(new VideoOS.Platform.Messaging.Message(DataModel.Communication.Client_CommunicationChannelClass.MessageId_Client_CommandLine, ClientCommand), null, null, null);
+			    return true;
 		    }
 		    catch (Exception ex)
 		    {
 			    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, String.Format("[WelvaZaClient] Failed Send Command: Request_ViewDiagnostic() ." + ex));
+			    return false;
 		    }
 	    }
-	    void Send_Request_RequestViewSecLevel()
+	    /// <summary>
+	    /// True when the request was sent.
+	    /// </summary>
+	    bool Send_Request_RequestViewSecLevel()
 	    {
 		    if (_message_Background_CommunicationCommand.IsConnected == false)
 		    {
-			    return;
+			    return false;
 		    }
 
 		    try
 		    {
 			    DataModel.Communication.Client_Request_ViewSecLevel ClientCommand = new DataModel.Communication.Client_Request_ViewSecLevel(GetSmartClientUserLogged());
-			    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[WelvaZaClient] User[" + ClientCommand.UserLogged.UserName + "] Send Command: Request_ViewSecLevel()"));
+			    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, "[WelvaZaClient] User[" + ClientCommand.UserLogged.UserName + "] Send Command: Request_ViewSecLevel()");
 
 			    _message_Background_CommunicationCommand.TransmitMessage(new VideoOS.Platform.Messaging.Message(DataModel.Communication.Client_CommunicationChannelClass.MessageId_Client_CommandLine, ClientCommand), null, null, null);
+			    return true;
 		    }
 		    catch (Exception ex)
 		    {
 			    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, String.Format("[WelvaZaClient] Failed Send Command: Request_ViewSecLevel() ." + ex));
+			    return false;
 		    }
 	    }
 	    /// <summary>
@@ -234,10 +248,10 @@ namespace WelvaZa.Client
         {
 	        try
 	        {
-		        this.Send_Request_RequestViewDiagnostic();
-                // Both buttons stay disabled until a response arrives. The send path swallows its
-                // own errors and returns early when disconnected, so with no reply they remain
-                // disabled.
+                // Both buttons stay disabled until a response arrives; a request not sent, when
+                // disconnected or failed, leaves them enabled.
+		        if (!this.Send_Request_RequestViewDiagnostic())
+                    return;
                 buttonDiagnostic.IsEnabled = false;
                 buttonSecLevel.IsEnabled = false;
             }
@@ -250,7 +264,8 @@ namespace WelvaZa.Client
         {
 	        try
 	        {
-		        this.Send_Request_RequestViewSecLevel();
+		        if (!this.Send_Request_RequestViewSecLevel())
+                    return;
                 buttonDiagnostic.IsEnabled = false;
                 buttonSecLevel.IsEnabled = false;
             }

@@ -69,7 +69,7 @@ namespace WelvaZa.DataModel
                     }
                     else
                     {
-                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, String.Format("Cabinet[" + Item_Cabinet_Name + "] Zone with ObjectId[" + zoneId + "] is not found"));
+                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, "Cabinet[" + Item_Cabinet_Name + "] Zone with ObjectId[" + zoneId + "] is not found");
                     }
                 }
                 //force creation to align value from _zones calclulated on old value
@@ -372,8 +372,8 @@ namespace WelvaZa.DataModel
                         break;
                 }
                 ResultEventCreation EventCreationResult = GenerateEvent(eventType_Message);
-                String ConsoleMsg = String.Format(functionName + ": CABINET[" + Item_Cabinet_Name + "] - EventType[" + eventType_Message + "] State=[" + _previousState + "->" + _currentState + "] Event=[" + EventCreationResult.PrintResult() + "]. State variation!");
-                WelvaZaDefinition.Log(LogType.Debug, LogginLevel.Low, String.Format(ConsoleMsg));
+                String ConsoleMsg = functionName + ": CABINET[" + Item_Cabinet_Name + "] - EventType[" + eventType_Message + "] State=[" + _previousState + "->" + _currentState + "] Event=[" + EventCreationResult.PrintResult() + "]. State variation!";
+                WelvaZaDefinition.Log(LogType.Debug, LogginLevel.Low, ConsoleMsg);
                 // Reports true even when no event was sent, so the status is still updated.
                 retValue = true;
             }

@@ -31,7 +31,7 @@ namespace WelvaZa.DataModel
             switch (FunctionResult)
             {
                 case Reult.Event_with_camera:
-                    returnData = String.Format("Create event, camera configured[" + CameraName + "]");
+                    returnData = "Create event, camera configured[" + CameraName + "]";
                     break;
                 case Reult.Event_without_camera:
                     returnData = String.Format("Create event, no camera condfigured");

@@ -253,14 +253,14 @@ namespace WelvaZa.DataModel.MIPItems
                 // repeated. The log line reads the old state before it is overwritten below.
                 if (ItemTemp_GarnoTroState != garnoTroStatus)
                 {
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format(methodName + ": Username[" + Item_GarnoTroName + "] status:[" + ItemTemp_GarnoTroState + "]->[" + garnoTroStatus + "]"));
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, methodName + ": Username[" + Item_GarnoTroName + "] status:[" + ItemTemp_GarnoTroState + "]->[" + garnoTroStatus + "]");
                     ItemTemp_GarnoTroState = garnoTroStatus;
                     VMS_UpdateStatus();
                 }
             }
             catch (Exception ex)
             {
-                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(methodName + ": ServerName[" + Item_GarnoTroName + "] status:[" + garnoTroStatus + "] failed. Exception " + ex.Message));
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, methodName + ": ServerName[" + Item_GarnoTroName + "] status:[" + garnoTroStatus + "] failed. Exception " + ex.Message);
             }
         }
 
@@ -282,7 +282,7 @@ namespace WelvaZa.DataModel.MIPItems
             try
             {
                 // This string includes the password in clear text.
-                return String.Format("Port[" + Item_GarnoTroPort + "] Username[" + Item_GarnoTroName + "] Password[" + Item_GarnoTroPassword + "]");
+                return "Port[" + Item_GarnoTroPort + "] Username[" + Item_GarnoTroName + "] Password[" + Item_GarnoTroPassword + "]";
             }
             catch (Exception ex)
             {

@@ -33,7 +33,7 @@ namespace WelvaZa.DataModel.MIPItems
                 // GisPoint and __Encrypt are left out of the printed list.
                 if (item.Key != "GisPoint" && item.Key != "__Encrypt")
                 {
-                    properties = string.Format(properties + " (" + item.Key + ":" + item.Value + ")");
+                    properties = properties + " (" + item.Key + ":" + item.Value + ")";
                 }
             }
             return properties;
@@ -102,7 +102,7 @@ namespace WelvaZa.DataModel.MIPItems
         }
 
         /// <summary>
-        /// A failure to save is swallowed, so callers get no sign that the item was not persisted.
+        /// A failure to save is logged as an error: the item was not persisted.
         /// </summary>
         public void VMS_SaveItem()
         {
@@ -115,6 +115,7 @@ namespace WelvaZa.DataModel.MIPItems
                 //This method should be called in the MainThread
                 //When the method is invoked from a thread BACKGROUND
                 //It raises a System.InvalidOperationException exception
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, "[VMS_SaveItem] Item[" + _item?.Name + "] not saved. Exception " + ex);
             }
         }
 
@@ -129,6 +130,7 @@ namespace WelvaZa.DataModel.MIPItems
                 //This method should be called in the MainThread
                 //When the method is invoked from a thread BACKGROUND
                 //It raises a System.InvalidOperationException exception
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, "[VMS_Register] Item[" + _item?.Name + "] not registered. Exception " + ex);
             }
         }
         public void VMS_Unregister()
@@ -141,6 +143,7 @@ namespace WelvaZa.DataModel.MIPItems
                 }
                 catch (Exception ex)
                 {
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, "[VMS_Unregister] Item[" + _item.Name + "] not deleted. Exception " + ex);
                 }
             }
         }

@@ -103,7 +103,7 @@ namespace WelvaZa.DataModel.MIPItems
                             ZoneItemClass _vmsZone = new ZoneItemClass(zoneItem);
                             _zoneItems.Add(_vmsZone);
                         }
-                        else WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(string.Format("SERVER[{0}] SECTOR[{1}] Zone with ObjectId[{2}] is not found", ServerItem.Item_Server_Name, Item_Sector_Id, objectId)));
+                        else WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format("SERVER[{0}] SECTOR[{1}] Zone with ObjectId[{2}] is not found", ServerItem.Item_Server_Name, Item_Sector_Id, objectId));
                     }
                 }
                 return _zoneItems;
@@ -170,7 +170,7 @@ namespace WelvaZa.DataModel.MIPItems
                             ZoneItemClass _vmsZone = new ZoneItemClass(zoneItem);
                             _zonesIdList.Add(_vmsZone);
                         }
-                        else WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(string.Format("SERVER[{0}] SECTOR[{1}] Zone with ZoneId[{2}] is not found", ServerItem.Item_Server_Name, Item_Sector_Id, zoneId)));
+                        else WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format("SERVER[{0}] SECTOR[{1}] Zone with ZoneId[{2}] is not found", ServerItem.Item_Server_Name, Item_Sector_Id, zoneId));
                     }
                 }
                 return _zonesIdList;
@@ -290,7 +290,7 @@ namespace WelvaZa.DataModel.MIPItems
                     SetSector_Zones(list_ObjectId);
                     VMS_Register();
 
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("SERVER[" + this.ServerItem.Item_Server_Name + "] update SECTOR[" + this.Item_Sector_Name + "]:" + this.VMS_PrintProperties()));
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, "SERVER[" + this.ServerItem.Item_Server_Name + "] update SECTOR[" + this.Item_Sector_Name + "]:" + this.VMS_PrintProperties());
                 }
             }
         }
@@ -325,7 +325,7 @@ namespace WelvaZa.DataModel.MIPItems
 
             VMS_Register();
 
-            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, string.Format("SERVER[" + this.ServerItem.Item_Server_Name + "] add new SECTOR[" + this.Item_Sector_Name + "]: " + this.VMS_PrintProperties()));
+            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, "SERVER[" + this.ServerItem.Item_Server_Name + "] add new SECTOR[" + this.Item_Sector_Name + "]: " + this.VMS_PrintProperties());
         }
 
         /// <summary>

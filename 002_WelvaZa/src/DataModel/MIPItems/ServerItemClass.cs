@@ -672,7 +672,7 @@ namespace WelvaZa.DataModel.MIPItems
 			}
 			catch (Exception e)
 			{
-				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(string.Format("SERVER[{0}]: add new ZONE <ZoneId[{1}])> Failed. ", Item_Server_Name, zoneId) + e));
+				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format("SERVER[{0}]: add new ZONE <ZoneId[{1}])> Failed. ", Item_Server_Name, zoneId) + e);
 			}
 		}
 		#endregion zones
@@ -713,7 +713,7 @@ namespace WelvaZa.DataModel.MIPItems
 			}
 			catch (Exception e)
 			{
-				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(string.Format("SERVER[{0}]: add new SECTOR <Index[{1}]) Name[{2}]> Failed. ", Item_Server_Name, sectorIndex, sectorName) + e));
+				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format("SERVER[{0}]: add new SECTOR <Index[{1}]) Name[{2}]> Failed. ", Item_Server_Name, sectorIndex, sectorName) + e);
 			}
 		}
 		#endregion sectors
@@ -833,17 +833,17 @@ namespace WelvaZa.DataModel.MIPItems
 			string str = "[UnregisterAllItems]";
 			foreach (ZoneItemClass zone in ZoneItems)
 			{
-				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(str + ": SERVER[" + Item_Server_Name + "] ZONE: [" + zone.Item_Zone_Name + "] Unregistered "));
+				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, str + ": SERVER[" + Item_Server_Name + "] ZONE: [" + zone.Item_Zone_Name + "] Unregistered ");
 				zone.VMS_Unregister();
 			}
 			foreach (SectorItemClass sector in SectorItems)
 			{
-				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(str + ": SERVER[" + Item_Server_Name + "] SECTOR: [" + sector.Item_Sector_Name + "] Unregistered "));
+				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, str + ": SERVER[" + Item_Server_Name + "] SECTOR: [" + sector.Item_Sector_Name + "] Unregistered ");
 				sector.VMS_Unregister();
 			}
 			foreach (CabinetItemClass cabinet in CabinetItems)
 			{
-				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(str + ": SERVER[" + Item_Server_Name + "] CABINET: [" + cabinet.Item_Cabinet_Name + "] Unregistered "));
+				WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, str + ": SERVER[" + Item_Server_Name + "] CABINET: [" + cabinet.Item_Cabinet_Name + "] Unregistered ");
 				cabinet.VMS_Unregister();
 			}
 		}
@@ -1010,7 +1010,7 @@ namespace WelvaZa.DataModel.MIPItems
 					{
 						cabinet.SetToDisconnected();
 					}
-					WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format(string.Format("Server[{0}] and all its items are set to DISCONNECTED: Zone({1}), GroupZone({2})", Item_Server_Name, ZoneItems.Count, CabinetItems.Count)));
+					WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("Server[{0}] and all its items are set to DISCONNECTED: Zone({1}), GroupZone({2})", Item_Server_Name, ZoneItems.Count, CabinetItems.Count));
 				}
 			}
 			catch (Exception e)
@@ -1083,7 +1083,7 @@ namespace WelvaZa.DataModel.MIPItems
 					{
 						cabinet.SetToDisconnected();
 					}
-					WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("Server[" + Item_Server_Name + "] Not Licensed"));
+					WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, "Server[" + Item_Server_Name + "] Not Licensed");
 				}
 
 			}

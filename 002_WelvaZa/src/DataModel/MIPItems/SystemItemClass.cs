@@ -289,12 +289,12 @@ namespace WelvaZa.DataModel.MIPItems {
         /// Method to refresh all WelvaZa memories
         /// </summary>
         public void RefreshAllItem() {
-            // ForceAllignServers runs once per existing server, replacing _servers while the
-            // foreach is enumerating the ServerItems list obtained at the start; zones, sectors
-            // and cabinets are realigned on the server objects from that original enumeration.
+            // The servers are realigned once (the first read of ServerItems does it when there is
+            // no memory yet), then the zones, sectors and cabinets of each realigned server.
             ForceAllignGarnoTro();
-            foreach (ServerItemClass server in ServerItems) {
+            if (_servers != null)
                 ForceAllignServers();
+            foreach (ServerItemClass server in ServerItems) {
                 server.ForceAllignZones();
                 server.ForceAllignSectors();
                 server.ForceAllignCabinets();
@@ -388,12 +388,12 @@ namespace WelvaZa.DataModel.MIPItems {
             // GarnoTro item is removed last.
             foreach (ServerItemClass serverItem in ServerItems) {
                 serverItem.UnregisterAllItems();
-                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(method_name + ": SERVER: [" + serverItem.Item_Server_Name + "] Unregistered "));
+                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, method_name + ": SERVER: [" + serverItem.Item_Server_Name + "] Unregistered ");
                 serverItem.VMS_Unregister();
             }          
             
             // Reading GarnoTroItem here reloads it from configuration if the cache is empty.
-            WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(method_name + ": GARNOTRO: [" + GarnoTroItem.Item_GarnoTroName + "] Unregistered "));
+            WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, method_name + ": GARNOTRO: [" + GarnoTroItem.Item_GarnoTroName + "] Unregistered ");
             GarnoTroItem.VMS_Unregister();
 
             WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("[" + method_name + "] Completed"));
@@ -489,29 +489,29 @@ namespace WelvaZa.DataModel.MIPItems {
             WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(MethodName + " List object registered into VMS:"));
 
             //print GarnoTro ITEM
-            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(MethodName + " GARNOTRO: " + GarnoTroItem.VMS_PrintProperties()));
+            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + " GARNOTRO: " + GarnoTroItem.VMS_PrintProperties());
             WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(""));
 
             //print OBBEVO server
             foreach (ServerItemClass serverItem in ServerItems) {
-                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(MethodName + " SERVER[" + serverItem.Item_Server_Name + "]: " + serverItem.VMS_PrintProperties()));
+                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + " SERVER[" + serverItem.Item_Server_Name + "]: " + serverItem.VMS_PrintProperties());
                 
                 //print OBBEVO sectors
-                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(MethodName + $" SERVER[{serverItem.Item_Server_Name}] SECTORS({serverItem.SectorItems.Count})"));
+                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + $" SERVER[{serverItem.Item_Server_Name}] SECTORS({serverItem.SectorItems.Count})");
                 foreach (SectorItemClass zoneItem in serverItem.SectorItems) {
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(MethodName + " SERVER[" + serverItem.Item_Server_Name + "] -SECTOR: " + zoneItem.VMS_PrintProperties()));
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + " SERVER[" + serverItem.Item_Server_Name + "] -SECTOR: " + zoneItem.VMS_PrintProperties());
                 }
                 
                 //print OBBEVO zones
-                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(MethodName + $" SERVER[{serverItem.Item_Server_Name}] ZONES({serverItem.ZoneItems.Count})"));
+                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + $" SERVER[{serverItem.Item_Server_Name}] ZONES({serverItem.ZoneItems.Count})");
                 foreach (ZoneItemClass zoneItem in serverItem.ZoneItems) {
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(MethodName + " SERVER[" + serverItem.Item_Server_Name + "] -ZONE: " + zoneItem.VMS_PrintProperties()));
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + " SERVER[" + serverItem.Item_Server_Name + "] -ZONE: " + zoneItem.VMS_PrintProperties());
                 }
                 
                 //print OBBEVO group zones
-                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(MethodName + $" SERVER[{serverItem.Item_Server_Name}] GROUPS ZONES({serverItem.CabinetItems.Count})"));
+                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + $" SERVER[{serverItem.Item_Server_Name}] GROUPS ZONES({serverItem.CabinetItems.Count})");
                 foreach (CabinetItemClass cabinetItem in serverItem.CabinetItems) {
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(MethodName + " SERVER[" + serverItem.Item_Server_Name + "] -GROUP ZONES: " + cabinetItem.VMS_PrintProperties()));
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + " SERVER[" + serverItem.Item_Server_Name + "] -GROUP ZONES: " + cabinetItem.VMS_PrintProperties());
                 }
 
                 WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format(""));

@@ -348,7 +348,7 @@ namespace WelvaZa.DataModel.MIPItems
                     }
                     catch (Exception e)
                     {
-                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, string.Format("SERVER[" + Server_Name + "] Zone_LastUpdate failed " + e?.ToString()));
+                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, "SERVER[" + Server_Name + "] Zone_LastUpdate failed " + e?.ToString());
                         return null;
                     }
                 }
@@ -435,7 +435,7 @@ namespace WelvaZa.DataModel.MIPItems
                 if (parent != null)
                     return parent.Name;
                 else{
-                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format($"Zone[serverId:{Item_Zone_ServerId}, zoneName:{Item_Zone_Name}] vms_ServerItem is null, no parent is saved in VMS"));
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, $"Zone[serverId:{Item_Zone_ServerId}, zoneName:{Item_Zone_Name}] vms_ServerItem is null, no parent is saved in VMS");
                     return null;
                 }
             }
@@ -518,8 +518,7 @@ namespace WelvaZa.DataModel.MIPItems
         /// </summary>
         private bool Send_GarnoTro_Cmd(VelreRia.VelreRia _velreRiaLib, TGarnoTroOperations op, uint part1, uint part2)
         {
-            // This result is never set to true, so the Send_GarnoTro_* methods always return false
-            // whatever the controller replies.
+            // True when the controller accepted the command.
             bool changed = false;
             // send command
             try
@@ -527,6 +526,7 @@ namespace WelvaZa.DataModel.MIPItems
                 // The controller call uses the stored server and zone ids; a stored value that
                 // cannot be read as a ushort reaches here as 0.
                 uint result = _velreRiaLib._GarnoTroOperation(Item_Zone_ServerId, Item_Zone_Id, op, part1, part2);
+                changed = result == TObbevoConstants.GARNOTRO_OPOK;
                 WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format($"<GARNOTRO> _GarnoTroOperation - ServerId=[{Item_Zone_ServerId}] ZoneId=[{Item_Zone_Id}] Op=[{op}] Par1=[{part1}] Par2=[{part2}]. Command completed, result=[{result}]"));
             }
             catch (Exception e)
@@ -607,18 +607,19 @@ namespace WelvaZa.DataModel.MIPItems
 
             // se il nome è diverso aggiorno
             string sNameOBBEVO = _garnoTroZoneStatus.Name.GetStrFromCharArray();
-            // An empty name from the controller never replaces a stored name, but a changed part
-            // number alone still saves the item and then stores that empty name.
+            // An empty name from the controller never replaces a stored name, also when a changed
+            // part number alone saves the item.
             if ((string.IsNullOrEmpty(sNameOBBEVO) == false && Item_Zone_NameOBBEVO != sNameOBBEVO) ||
                  Item_Zone_PartNumber != _garnoTroZoneStatus.PartNumber)
             {
-                Item_Zone_NameOBBEVO = sNameOBBEVO;
+                if (string.IsNullOrEmpty(sNameOBBEVO) == false)
+                    Item_Zone_NameOBBEVO = sNameOBBEVO;
                 Item_Zone_PartNumber = _garnoTroZoneStatus.PartNumber;
                 SetLastUpdate();
                 // The name and part number are registered properties, so they are persisted with a
                 // save rather than a status update.
                 VMS_SaveItem();
-                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format($"SERVER[" + serverItem.Item_Server_Name + "] Save Item ZONE[" + Item_Zone_Name + "]:" + VMS_PrintProperties()));
+                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, $"SERVER[" + serverItem.Item_Server_Name + "] Save Item ZONE[" + Item_Zone_Name + "]:" + VMS_PrintProperties());
             }
         }
 
@@ -724,7 +725,7 @@ namespace WelvaZa.DataModel.MIPItems
             SetLastUpdate();
 
             VMS_Register();
-            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, string.Format("SERVER[" + Server_Name + "] add new ZONE[" + Item_Zone_Name + "]:" + VMS_PrintProperties()));
+            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, "SERVER[" + Server_Name + "] add new ZONE[" + Item_Zone_Name + "]:" + VMS_PrintProperties());
         }
 
         internal bool IsExist()
@@ -860,7 +861,7 @@ namespace WelvaZa.DataModel.MIPItems
                     new_ZoneState = VMS_ZoneState.Standby;
                     break;
                 case VelreRia.TObbevoZoneMode.dzmInvalid:
-                    WelvaZaDefinition.Log(LogType.Warn, LogginLevel.Low, string.Format($"SERVER[{Item_Zone_ServerId}] ZONE/DETECTOR[{Item_Zone_Name}] change status to 'Invalid' "));
+                    WelvaZaDefinition.Log(LogType.Warn, LogginLevel.Low, $"SERVER[{Item_Zone_ServerId}] ZONE/DETECTOR[{Item_Zone_Name}] change status to 'Invalid' ");
                     break;
             }
 
@@ -960,9 +961,9 @@ namespace WelvaZa.DataModel.MIPItems
             if (old_ZoneMode != new_ZoneMode || escluded_ZoneState != new_ZoneState || old_zoneLevel != new_zoneLevel || old_zoneLevelDetails != new_zoneLevelDetails)
             {
                 ResultEventCreation eventCreationResult = GenerateEvent(sEvent_Message, VMS_ZoneEventType.diagnostic);
-                WelvaZaDefinition.Log(LogType.Debug, LogginLevel.Low, string.Format($"{sMethod}: SERVER[{_serverItem.Item_Server_Name}] ZONE[{Item_Zone_Name}] - ServerId=[{_serverItem.Item_Server_Id}] ZoneId=[{Item_Zone_Id}] " +
+                WelvaZaDefinition.Log(LogType.Debug, LogginLevel.Low, $"{sMethod}: SERVER[{_serverItem.Item_Server_Name}] ZONE[{Item_Zone_Name}] - ServerId=[{_serverItem.Item_Server_Id}] ZoneId=[{Item_Zone_Id}] " +
                                                                     $" PartNumber[{Item_Zone_PartNumber}]  Sig[{garnoTroSignal.SigType}]  Event[{sEvent_Message}] Event_Details[{new_zoneLevelDetails}] Level[{old_zoneLevel}->{new_zoneLevel}] Mode=[{old_ZoneMode}->{new_ZoneMode}] State=[{escluded_ZoneState}->{new_ZoneState}]" +
-                                                                    $" Event=[" + eventCreationResult.PrintResult() + "]. State variation!"));
+                                                                    $" Event=[" + eventCreationResult.PrintResult() + "]. State variation!");
                 changed = true;
             }
             else
@@ -1037,8 +1038,8 @@ namespace WelvaZa.DataModel.MIPItems
             if (oldVMSzsecLevel != newVMSzsecLevel)
             {
                 ResultEventCreation eventCreationResult = GenerateEvent(sEvent_Message, VMS_ZoneEventType.secLevel);
-                WelvaZaDefinition.Log(LogType.Debug, LogginLevel.Low, string.Format($"{sMethod}: SERVER[{_serverItem.Item_Server_Name}] ZONE/DETECTOR[{Item_Zone_Name}] - ServerId=[{_serverItem.Item_Server_Id}] ZoneId=[{Item_Zone_Id}] " +
-                                                                    $"EventType[{sEvent_Message}] SecLevel=[{oldVMSzsecLevel}->{newVMSzsecLevel}] Event=[{eventCreationResult.PrintResult()}]. State SecLevel variation!"));
+                WelvaZaDefinition.Log(LogType.Debug, LogginLevel.Low, $"{sMethod}: SERVER[{_serverItem.Item_Server_Name}] ZONE/DETECTOR[{Item_Zone_Name}] - ServerId=[{_serverItem.Item_Server_Id}] ZoneId=[{Item_Zone_Id}] " +
+                                                                    $"EventType[{sEvent_Message}] SecLevel=[{oldVMSzsecLevel}->{newVMSzsecLevel}] Event=[{eventCreationResult.PrintResult()}]. State SecLevel variation!");
                 changed = true;
             }
             else
