@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using static VelreRia.DataModel.Project.Project;
 
 namespace VelreRia
 {

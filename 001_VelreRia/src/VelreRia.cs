@@ -80,7 +80,7 @@ namespace VelreRia
                 if (!IsGarnoTroInit)
                 {
                     res = GarnoTro.GarnoTroInit(port, username.ToCharArrayAndAddNullChar(), password.ToCharArrayAndAddNullChar());
-                    if (res == 0)
+                    if (res == TObbevoConstants.GARNOTRO_OPOK)
                         IsGarnoTroInit = true;
                 }
                 return res;
@@ -160,7 +160,7 @@ namespace VelreRia
                 GarnoTroDeleteServer(Id);
                 garnoTroResult = GarnoTro.GarnoTroAddServer(Id, Add.ToCharArrayAndAddNullChar(), Port, Name.ToCharArrayAndAddNullChar(), Psw.ToCharArrayAndAddNullChar());
                 // Only a server the library has added is tracked.
-                Server newServer = new Server(Id, Add, Port, Name, Psw, DataModel.Project.ConnectionTypeEnum.UDP);
+                Server newServer = new Server(Id, Add, Port, Name, Psw, ConnectionTypeEnum.UDP);
                 if (garnoTroResult == TObbevoConstants.GARNOTRO_OPOK)
                     Servers.Add(newServer);
                 Log(TObbevoExtensions.LogType.Info, TObbevoExtensions.LogginLevel.Medium,
@@ -185,7 +185,7 @@ namespace VelreRia
             {
                 GarnoTroDeleteServer(Id);
                 garnoTroResult = GarnoTro.GarnoTroAddTcpServer(Id, Add.ToCharArrayAndAddNullChar(), Port, Name.ToCharArrayAndAddNullChar(), Psw.ToCharArrayAndAddNullChar());
-                Server newServer = new Server(Id, Add, Port, Name, Psw, DataModel.Project.ConnectionTypeEnum.TCP);
+                Server newServer = new Server(Id, Add, Port, Name, Psw, ConnectionTypeEnum.TCP);
                 if (garnoTroResult == TObbevoConstants.GARNOTRO_OPOK)
                     Servers.Add(newServer);
                 Log(TObbevoExtensions.LogType.Info, TObbevoExtensions.LogginLevel.Medium,
@@ -257,7 +257,7 @@ namespace VelreRia
             try
             {
                 garnoTroResult = GarnoTro.GarnoTroGetSignal(ref Sig);
-                if (garnoTroResult == 0)
+                if (garnoTroResult == TObbevoConstants.GARNOTRO_OPOK)
                 {
                     var serverId = Sig.Zone.ServerId;
                     var zoneId = Sig.Zone.ZoneId;
@@ -351,7 +351,7 @@ namespace VelreRia
             try
             {
                 garnoTroResult = GarnoTro.GarnoTroGetZoneStatus(ServerId, ZoneIndex, ref Info);
-                if (garnoTroResult == 0)
+                if (garnoTroResult == TObbevoConstants.GARNOTRO_OPOK)
                 {
                     var server = Servers.Single(x => x.ServerId == ServerId);
                     if (server != null)
@@ -382,7 +382,7 @@ namespace VelreRia
             try
             {
                 garnoTroResult = GarnoTro.GarnoTroGetServerState(ServerId, ref Info);
-                if (garnoTroResult == 0)
+                if (garnoTroResult == TObbevoConstants.GARNOTRO_OPOK)
                 {
                     var server = Servers.Single(x => x.ServerId == ServerId);
                     if (server != null)

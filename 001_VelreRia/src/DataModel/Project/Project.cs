@@ -16,7 +16,7 @@ namespace VelreRia.DataModel.Project
         /// List of all the boards ever used in this project.
         /// </summary>
         [JsonProperty("boards")]
-        public List<Model.Project.Project_Board> Boards { get; set; }
+        public List<Project_Board> Boards { get; set; }
         /// <summary>
         /// List of servers.
         /// </summary>
@@ -30,7 +30,7 @@ namespace VelreRia.DataModel.Project
         {
             // Both lists start empty, so a new project has no boards or servers until loaded or
             // initialised.
-            Boards = new List<Model.Project.Project_Board>();
+            Boards = new List<Project_Board>();
             Servers = new List<Project_Server>();
         }
 
