@@ -61,7 +61,7 @@ namespace WelvaZa.Tests
             XElement root = XDocument.Load(AppSettings.ConfigurationFilePath).Root;
             var keys = root.Element("appSettings").Elements("add").Select(e => (string)e.Attribute("key")).ToList();
             Assert.Equal(new[] { AppSettings.LOG_LEVEL_FIELDNAME, AppSettings.STARTUP_MODE_FIELDNAME, AppSettings.SIG_THRESHOLD_SEC_FIELDNAME,
-                    AppSettings.GARNOTRO_LAGCMD_MSG_FIELDNAME, AppSettings.GARNOTRO_PATH_LOG_FIELDNAME, AppSettings.VIEW_DIAGNOSTIC_INTERVAL_FIELDNAME,
+                    AppSettings.GARNOTRO_LAGCMD_MS_FIELDNAME, AppSettings.GARNOTRO_PATH_LOG_FIELDNAME, AppSettings.VIEW_DIAGNOSTIC_INTERVAL_FIELDNAME,
                     AppSettings.ENABLE_MESSAGE_COMMUNICATION_FIELDNAME }.OrderBy(k => k), keys.OrderBy(k => k));
             Assert.Contains("%property{LogPath}", root.Element("log4net").ToString());
         }

@@ -79,7 +79,7 @@ namespace WelvaZa.Background
         // MessageUsers
         //--------------
         private object _objCommand_Background_Client = null;
-        private static MessageCommunication Background_Client_messageCommunication_Background_Client = null;
+        private static MessageCommunication Background_Client_messageCommunication = null;
 
         private object _objCommand_Background_Admin_Settings = null;
         public static MessageCommunication Background_AdminSettings_messageCommunication = null;
@@ -103,12 +103,12 @@ namespace WelvaZa.Background
 
         private void Background_Client_ConnectionStateChangedEvent(object sender, EventArgs e)
         {
-            if (!Background_Client_messageCommunication_Background_Client.IsConnected)
+            if (!Background_Client_messageCommunication.IsConnected)
                 return;
 
             try
             {
-                Background_Client_messageCommunication_Background_Client.TransmitMessage(new VideoOS.Platform.Messaging.Message(MessageCommunication.WhoAreOnlineRequest), null, null, null);
+                Background_Client_messageCommunication.TransmitMessage(new VideoOS.Platform.Messaging.Message(MessageCommunication.WhoAreOnlineRequest), null, null, null);
             }
             catch (Exception ex)
             {
@@ -122,11 +122,11 @@ namespace WelvaZa.Background
         {
             // TransmitMessageAndWaitForResult is not used because it blocks the thread if there isn't a message waiting
 
-            if (!Background_Client_messageCommunication_Background_Client.IsConnected)
+            if (!Background_Client_messageCommunication.IsConnected)
                 return;
             try
             {
-                Background_Client_messageCommunication_Background_Client.TransmitMessage(new VideoOS.Platform.Messaging.Message(Client_CommunicationChannelClass.MessageId_Client_FeedbackLine, response), null, null, null);
+                Background_Client_messageCommunication.TransmitMessage(new VideoOS.Platform.Messaging.Message(Client_CommunicationChannelClass.MessageId_Client_FeedbackLine, response), null, null, null);
             }
             catch (Exception e)
             {
@@ -162,7 +162,7 @@ namespace WelvaZa.Background
             if (!AppSettings.ENABLE_MESSAGE_COMMUNICATION)
                 return;
 
-            if (Background_Client_messageCommunication_Background_Client.IsConnected)
+            if (Background_Client_messageCommunication.IsConnected)
                 {
                     if (systemItem.SystemView != SystemItemClass.SystemViewEnum.unknown)
                     {
@@ -178,7 +178,7 @@ namespace WelvaZa.Background
             if (!AppSettings.ENABLE_MESSAGE_COMMUNICATION)
                 return;
 
-            if (Background_Client_messageCommunication_Background_Client.IsConnected)
+            if (Background_Client_messageCommunication.IsConnected)
             {
                 if (systemItem.SystemView != SystemItemClass.SystemViewEnum.secLevel)
                 {
@@ -415,9 +415,9 @@ namespace WelvaZa.Background
                 // Register receive filters
                 // ------------------------
                 // FeedBack request from SmartClient
-                Background_Client_messageCommunication_Background_Client = VideoOS.Platform.Messaging.MessageCommunicationManager.Get(VideoOS.Platform.EnvironmentManager.Instance.MasterSite.ServerId);
-                Background_Client_messageCommunication_Background_Client.ConnectionStateChangedEvent += Background_Client_ConnectionStateChangedEvent;
-                _objCommand_Background_Client = Background_Client_messageCommunication_Background_Client.RegisterCommunicationFilter(Background_Client_OnReadCommunication, new CommunicationIdFilter(Client_CommunicationChannelClass.MessageId_Client_CommandLine));
+                Background_Client_messageCommunication = VideoOS.Platform.Messaging.MessageCommunicationManager.Get(VideoOS.Platform.EnvironmentManager.Instance.MasterSite.ServerId);
+                Background_Client_messageCommunication.ConnectionStateChangedEvent += Background_Client_ConnectionStateChangedEvent;
+                _objCommand_Background_Client = Background_Client_messageCommunication.RegisterCommunicationFilter(Background_Client_OnReadCommunication, new CommunicationIdFilter(Client_CommunicationChannelClass.MessageId_Client_CommandLine));
 
                 // FeedBack request from Admin.GarnoTro
                 Background_AdminSettings_messageCommunication = VideoOS.Platform.Messaging.MessageCommunicationManager.Get(VideoOS.Platform.EnvironmentManager.Instance.MasterSite.ServerId);
@@ -503,10 +503,10 @@ namespace WelvaZa.Background
             EnvironmentManager.Instance.UnRegisterReceiver(_event_TEST);
             _event_TEST = null;
 
-            Background_Client_messageCommunication_Background_Client.UnRegisterCommunicationFilter(_objCommand_Background_Client);
+            Background_Client_messageCommunication.UnRegisterCommunicationFilter(_objCommand_Background_Client);
             Background_AdminSettings_messageCommunication.UnRegisterCommunicationFilter(_objCommand_Background_Admin_Settings);
             _messageCommunication_Background_AdminServer.UnRegisterCommunicationFilter(_objCommand_Background_Admin_Server);
-            Background_Client_messageCommunication_Background_Client.ConnectionStateChangedEvent -= Background_Client_ConnectionStateChangedEvent;
+            Background_Client_messageCommunication.ConnectionStateChangedEvent -= Background_Client_ConnectionStateChangedEvent;
             Background_AdminSettings_messageCommunication.ConnectionStateChangedEvent -= Background_AdminSettings_ConnectionStateChangedEvent;
             _messageCommunication_Background_AdminServer.ConnectionStateChangedEvent -= Background_AdminServer_ConnectionStateChangedEvent;
             _timerViewDiagnostic?.Dispose();
@@ -689,7 +689,7 @@ namespace WelvaZa.Background
                 {
                     logMessage = "[GarnoTro Init]";
                     uint res = VELRERIALIB.GarnoTroInit(systemItem.GarnoTroItem.Item_GarnoTroPort, systemItem.GarnoTroItem.Item_GarnoTroName, systemItem.GarnoTroItem.Item_GarnoTroPassword);
-                    if (res == 0)
+                    if (res == TObbevoConstants.GARNOTRO_OPOK)
                     {
                         WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,logMessage + ": " + systemItem.GarnoTroItem.ToString_ConfigParameters() + ". Success!");
                         VELRERIALIB._GarnoTroOpenLog(AppSettings.GARNOTRO_PATH_LOG);
@@ -741,13 +741,13 @@ namespace WelvaZa.Background
                 logMessage = "[Loading Item]";
                 foreach (ServerItemClass serverItem in systemItem.ServerItems)
                 {
-                    string sStr = serverItem.Item_Server_Name;
+                    string serverName = serverItem.Item_Server_Name;
                     try
                     {
                         if (!serverItem.Server_IsValidConnectionConfig())
                         {
                             if (!serverItem.IsStatus_MissingConfigurationParameters)
-                                WelvaZaDefinition.Log(LogType.Warn, LogginLevel.Medium, logMessage + ": SERVER[" + sStr +"] configuration is not valid. Please configure all fields via 'Management Client");
+                                WelvaZaDefinition.Log(LogType.Warn, LogginLevel.Medium, logMessage + ": SERVER[" + serverName +"] configuration is not valid. Please configure all fields via 'Management Client");
                             serverItem.IsStatus_MissingConfigurationParameters = true;
                             serverItem.Server_Disconnected(false, eServerStatusDetail.Disconnected_MissingConfigurationParameters);
                             continue;
@@ -782,17 +782,17 @@ namespace WelvaZa.Background
                             commandStr= "_GarnoTroAddTcpServer()[TCP]";
                             res = VELRERIALIB.GarnoTroAddTcpServer(garnoTroServerId, tcpIpAddress, tcpIpPort, tcpIpUsername, tcpIpPassword);
                         }
-                        if (res != 0)
+                        if (res != TObbevoConstants.GARNOTRO_OPOK)
                         {
                             if (!serverItem.IsStatus_AddServerFailed)
                             {
                                 serverItem.IsStatus_AddServerFailed = true;
-                              WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,"<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] " + commandStr +" " + string.Format("Add[{0}], Port[{1}], Name[{2}], Psw[{3}] - result[{4}] FAILED", tcpIpAddress, tcpIpPort, tcpIpUsername, "****", TObbevoConstants.Print(res)));
+                              WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,"<GARNOTRO> " + logMessage + ": SERVER[" + serverName + "] " + commandStr +" " + string.Format("Add[{0}], Port[{1}], Name[{2}], Psw[{3}] - result[{4}] FAILED", tcpIpAddress, tcpIpPort, tcpIpUsername, "****", TObbevoConstants.Print(res)));
                                 serverItem.Server_Disconnected(true, eServerStatusDetail.Disconnected_AddServerFailed);
                             }
                             continue;
                         }
-                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,"<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] "+commandStr + string.Format("Add[{0}], Port[{1}], Name[{2}], Psw[{3}] - result[{4}] SUCCESS", tcpIpAddress, tcpIpPort, tcpIpUsername, "****", TObbevoConstants.Print(res)));
+                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,"<GARNOTRO> " + logMessage + ": SERVER[" + serverName + "] "+commandStr + string.Format("Add[{0}], Port[{1}], Name[{2}], Psw[{3}] - result[{4}] SUCCESS", tcpIpAddress, tcpIpPort, tcpIpUsername, "****", TObbevoConstants.Print(res)));
 
                         serverItem.Server_Disconnected(true, eServerStatusDetail.ConnectionInProgress);
                         serverItem.ItemTemp_Server_IsAdded = true;
@@ -803,7 +803,7 @@ namespace WelvaZa.Background
                     }
                     catch (Exception e)
                     {
-                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,logMessage + ": SERVER[" + sStr + "] failed. Exception " + e.ToString());
+                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,logMessage + ": SERVER[" + serverName + "] failed. Exception " + e.ToString());
                         continue;
                     }
                 }
@@ -816,7 +816,7 @@ namespace WelvaZa.Background
                 foreach (ServerItemClass serverItem in systemItem.ServerItems)
                 {
                     logMessage = "[Check Server connection]";
-                    string sStr = serverItem.Item_Server_Name;
+                    string serverName = serverItem.Item_Server_Name;
                     try
                     {
                         if (serverItem.IsStatus_MissingConfigurationParameters ||
@@ -828,13 +828,12 @@ namespace WelvaZa.Background
                         {
                             if ((DateTime.Now - serverItem.LastSigReceived).TotalSeconds > AppSettings.SIG_THRESHOLD_SEC)
                             {
-                                WelvaZaDefinition.Log(LogType.Error, LogginLevel.High,string.Format("SERVER[{0}] Change status[{1} -> {2}]. Since {3} s, the periodic signals have not received. Last signal received:{4}", sStr, serverItem.ItemTemp_Server_State, eServerStatus.Connected, AppSettings.SIG_THRESHOLD_SEC, serverItem.LastSigReceived));
+                                WelvaZaDefinition.Log(LogType.Error, LogginLevel.High,string.Format("SERVER[{0}] Change status[{1} -> {2}]. Since {3} s, the periodic signals have not received. Last signal received:{4}", serverName, serverItem.ItemTemp_Server_State, eServerStatus.Connected, AppSettings.SIG_THRESHOLD_SEC, serverItem.LastSigReceived));
                                 serverItem.Server_Disconnected(true, eServerStatusDetail.Disconnected_PeriodicSigNotReceived);
                             }
                             if (!serverItem.ItemTemp_Server_IsRequestReadObjectsOBBEVO)
                                 continue;
                         }
-                        string serverName = serverItem.Item_Server_Name;
                         ushort garnoTroServerId = serverItem.Item_Server_Id;
                         string tcpIpAddress = serverItem.Item_Server_Address;
                         ushort tcpIpPort = serverItem.Item_Server_Port;
@@ -849,9 +848,9 @@ namespace WelvaZa.Background
 
                         ushort acqDone = garnoTroServerStats.AcqDone;
 
-                        if (memResultCall != 0)
+                        if (memResultCall != TObbevoConstants.GARNOTRO_OPOK)
                         {
-                            WelvaZaDefinition.Log(LogType.Error, LogginLevel.High, "<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "]  _GarnoTroGetServerStat() - result[" + TObbevoConstants.Print(memResultCall) + "] FAILED.");
+                            WelvaZaDefinition.Log(LogType.Error, LogginLevel.High, "<GARNOTRO> " + logMessage + ": SERVER[" + serverName + "]  _GarnoTroGetServerStat() - result[" + TObbevoConstants.Print(memResultCall) + "] FAILED.");
                             serverItem.Server_Disconnected(true, eServerStatusDetail.Disconnected_AcquisitionPhase);
                             continue;
                         }
@@ -860,7 +859,7 @@ namespace WelvaZa.Background
                         {
                             if (serverItem.ItemTemp_Server_State != eServerStatus.Connected)
                             {
-                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, sStr, serverItem.ItemTemp_Server_State, eServerStatus.Connected));
+                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, serverName, serverItem.ItemTemp_Server_State, eServerStatus.Connected));
                                 serverItem.Server_Connected();
                                 newAcquisitionTrigged = true;
                             }
@@ -869,7 +868,7 @@ namespace WelvaZa.Background
                         {
                             if (serverItem.ItemTemp_Server_State != eServerStatus.Disconnected)
                             {
-                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, sStr, serverItem.ItemTemp_Server_State, eServerStatus.Disconnected));
+                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,string.Format("{0}: SERVER[{1}] Change connection state:  {2}->{3}", logMessage, serverName, serverItem.ItemTemp_Server_State, eServerStatus.Disconnected));
                                 serverItem.Server_Disconnected(true, eServerStatusDetail.Disconnected_AcquisitionPhase);
                                 continue;
                             }
@@ -887,33 +886,32 @@ namespace WelvaZa.Background
                             TGarnoTroServerState tGarnoTroServerStateTxm = new TGarnoTroServerState();
                             uint resultGetState = VELRERIALIB._GarnoTroGetServerState(garnoTroServerId, ref tGarnoTroServerStateTxm);
 
-                            if (resultGetState == 0)
+                            if (resultGetState == TObbevoConstants.GARNOTRO_OPOK)
                             {
                                 bool isUpdatedStuct = false;
 
                                 int numSector = tGarnoTroServerStateTxm.Sectors;
                                 int numZone = tGarnoTroServerStateTxm.Zone;
 
-                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, $"<GARNOTRO> { logMessage + ": " + $"SERVER[{sStr}] _GarnoTroGetServerState() - result[{TObbevoConstants.Print(resultGetState)}] Zones:{numZone} Sectors:{numSector}"}");
+                                WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, $"<GARNOTRO> { logMessage + ": " + $"SERVER[{serverName}] _GarnoTroGetServerState() - result[{TObbevoConstants.Print(resultGetState)}] Zones:{numZone} Sectors:{numSector}"}");
                                 for (ushort garnoTroZoneId = 0; garnoTroZoneId < numZone; garnoTroZoneId++)
                                 {
-                                    ushort garnoTroZoneId_temp = garnoTroZoneId;
                                     TGarnoTroZoneStatus garnoTroZoneStateTxm = new TGarnoTroZoneStatus();
-                                    uint resultZoneStatus = VELRERIALIB._GarnoTroGetZoneStatus(garnoTroServerId, garnoTroZoneId_temp, ref garnoTroZoneStateTxm);
+                                    uint resultZoneStatus = VELRERIALIB._GarnoTroGetZoneStatus(garnoTroServerId, garnoTroZoneId, ref garnoTroZoneStateTxm);
 
-                                    if (resultZoneStatus != 0)
+                                    if (resultZoneStatus != TObbevoConstants.GARNOTRO_OPOK)
                                     {
-                                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium,"<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "]  _GarnoTroGetZoneStatus() - result[" + TObbevoConstants.Print(resultZoneStatus) + "] FAILED");
+                                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium,"<GARNOTRO> " + logMessage + ": SERVER[" + serverName + "]  _GarnoTroGetZoneStatus() - result[" + TObbevoConstants.Print(resultZoneStatus) + "] FAILED");
                                         continue;
                                     }
 
-                                    ushort garnoTroZoneId_ = garnoTroZoneStateTxm.ZoneId;
+                                    ushort zoneId = garnoTroZoneStateTxm.ZoneId;
                                     //Change status
-                                    ZoneItemClass zoneItem = serverItem.ZoneItems.Where(x => x.Item_Zone_Id == garnoTroZoneId_).FirstOrDefault();
+                                    ZoneItemClass zoneItem = serverItem.ZoneItems.Where(x => x.Item_Zone_Id == zoneId).FirstOrDefault();
                                     if (zoneItem == null)
                                     {
                                         //there is a new object
-                                        serverItem.AddZone(garnoTroZoneId_, garnoTroZoneStateTxm);
+                                        serverItem.AddZone(zoneId, garnoTroZoneStateTxm);
                                         isUpdatedStuct = true;
                                     }
                                     else
@@ -927,9 +925,9 @@ namespace WelvaZa.Background
                                 {
                                     TGarnoTroAreaSectInfo tGarnoTroSectorInfo = new TGarnoTroAreaSectInfo();
                                     uint resultSectorInfo = VELRERIALIB._GarnoTroGetAreaInfo(garnoTroServerId, garnoTroSectorId, ref tGarnoTroSectorInfo);
-                                    if (resultSectorInfo != 0)
+                                    if (resultSectorInfo != TObbevoConstants.GARNOTRO_OPOK)
                                     {
-                                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] _GarnoTroGetAreaInfo() - result[" + TObbevoConstants.Print(resultSectorInfo) + "] FAILED");
+                                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "<GARNOTRO> " + logMessage + ": SERVER[" + serverName + "] _GarnoTroGetAreaInfo() - result[" + TObbevoConstants.Print(resultSectorInfo) + "] FAILED");
                                         continue;
                                     }
 
@@ -942,9 +940,9 @@ namespace WelvaZa.Background
 
                                         TGarnoTroAreaSectInfo tGarnoTroSectorInfoInternal = new TGarnoTroAreaSectInfo();
                                         uint resultSectorInfoInternal = VELRERIALIB._GarnoTroGetSectInfo(garnoTroServerId, sectorIndex, ref tGarnoTroSectorInfoInternal);
-                                        if (resultSectorInfoInternal != 0)
+                                        if (resultSectorInfoInternal != TObbevoConstants.GARNOTRO_OPOK)
                                         {
-                                            WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] _GarnoTroGetSectInfo() - result[" + TObbevoConstants.Print(resultSectorInfoInternal) + "] FAILED");
+                                            WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium, "<GARNOTRO> " + logMessage + ": SERVER[" + serverName + "] _GarnoTroGetSectInfo() - result[" + TObbevoConstants.Print(resultSectorInfoInternal) + "] FAILED");
                                             continue;
                                         }
 
@@ -952,7 +950,7 @@ namespace WelvaZa.Background
                                         byte sectorType = tGarnoTroSectorInfoInternal.Kind;
                                         string sectorName = tGarnoTroSectorInfoInternal.Name.GetStrFromCharArray();
 
-                                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, "<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] AREA[" + areaName + "]: SECTOR[" + sectorName + "]");
+                                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium, "<GARNOTRO> " + logMessage + ": SERVER[" + serverName + "] AREA[" + areaName + "]: SECTOR[" + sectorName + "]");
 
                                         // Only ordinary sectors are handled
                                         switch (sectorType)
@@ -986,7 +984,7 @@ namespace WelvaZa.Background
                             }
                             else
                             {
-                                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium,"<GARNOTRO> " + logMessage + ": SERVER[" + sStr + "] _GarnoTroGetServerState() - result[" + TObbevoConstants.Print(resultGetState) + "] FAILED");
+                                WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium,"<GARNOTRO> " + logMessage + ": SERVER[" + serverName + "] _GarnoTroGetServerState() - result[" + TObbevoConstants.Print(resultGetState) + "] FAILED");
                                 continue;
                             }
 
@@ -998,7 +996,7 @@ namespace WelvaZa.Background
                         {
                             Thread.Sleep(AppSettings.GARNOTRO_LAGCMD_MS);
                             uint memResultRefresh = VELRERIALIB._GarnoTroRefresh();
-                            if (memResultRefresh != 0)
+                            if (memResultRefresh != TObbevoConstants.GARNOTRO_OPOK)
                             {
                                 WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,"<GARNOTRO> " + logMessage + ":  _GarnoTroRefresh() - result[" + TObbevoConstants.Print(memResultRefresh) + "] FAILED");
                             }
@@ -1013,7 +1011,7 @@ namespace WelvaZa.Background
                     }
                     catch (Exception e)
                     {
-                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium,logMessage + ": SERVER[" + sStr + "] checking failed. Exception " + e.ToString());
+                        WelvaZaDefinition.Log(LogType.Error, LogginLevel.Medium,logMessage + ": SERVER[" + serverName + "] checking failed. Exception " + e.ToString());
                     }
                     serverItemCount++;
                 }
@@ -1025,7 +1023,7 @@ namespace WelvaZa.Background
                 if (newAcquisitionTrigged)
                 {
                     uint memResultRefresh = VELRERIALIB._GarnoTroRefresh();
-                    if (memResultRefresh != 0)
+                    if (memResultRefresh != TObbevoConstants.GARNOTRO_OPOK)
                     {
                         WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,"<GARNOTRO> " + logMessage + ":  _GarnoTroRefresh() - result[" + TObbevoConstants.Print(memResultRefresh) + "] FAILED");
                     }
@@ -1040,10 +1038,10 @@ namespace WelvaZa.Background
                 {
                     uint check_garnoTro_resultSIG = 0;
 
-                    while (check_garnoTro_resultSIG == 0)
+                    while (check_garnoTro_resultSIG == TObbevoConstants.GARNOTRO_OPOK)
                     {
                         check_garnoTro_resultSIG = VELRERIALIB._GarnoTroHaveSignals();
-                        if (check_garnoTro_resultSIG == 0)
+                        if (check_garnoTro_resultSIG == TObbevoConstants.GARNOTRO_OPOK)
                         {
                             // Managed //
                             _check_garnoTro_resultSIG = check_garnoTro_resultSIG;
@@ -1051,7 +1049,7 @@ namespace WelvaZa.Background
                             uint memResult = VELRERIALIB._GarnoTroGetSignal(ref garnoTroSignal);
                             switch (memResult)
                             {
-                                case 0:
+                                case TObbevoConstants.GARNOTRO_OPOK:
                                     {
                                         ushort serverId = garnoTroSignal.Zone.ServerId;
                                         ushort zoneId = garnoTroSignal.Zone.ZoneId;
@@ -1074,7 +1072,7 @@ namespace WelvaZa.Background
                                         SignalElaboration(memResult, garnoTroSignal, zoneItem.Item_Zone_Name, serverId, zoneId);
                                     }
                                     break;
-                                case 10018:
+                                case TObbevoConstants.GARNOTRO_NOSIG:
                                     WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium,"<GARNOTRO> " + logMessage + ": _GarnoTroGetSignal() (!GARNOTRO_OPOK and !GARNOTRO_NOSIG) - result[" + TObbevoConstants.Print(memResult) + "]");
                                     break;
                                 default:
@@ -1111,7 +1109,7 @@ namespace WelvaZa.Background
         {
             string logMessage = "[GetSignal] result[" + TObbevoConstants.Print(resultGetSignal) + "]";
 
-            string zoneIdStr = VELRERIALIB.DumpSig(garnoTroSignal);
+            string signalDump = VELRERIALIB.DumpSig(garnoTroSignal);
 
 
             TGarnoTroZoneStatus garnoTroZone = garnoTroSignal.Zone;
@@ -1129,25 +1127,25 @@ namespace WelvaZa.Background
                 sigType == TObbevoSigType.dstZoneSt         //12
                 ) {
                 if (VELRERIALIB.GarnoTroAlarmChangeStateEv(sigType))
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": Signal on ZoneId: " + zoneIdStr);
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": Signal on ZoneId: " + signalDump);
                 else if (sigType == TObbevoSigType.dstModeChange)
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": Mode change on Zone: " + zoneIdStr);
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": Mode change on Zone: " + signalDump);
                 else if (sigType == TObbevoSigType.dstSecLevChg)
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": SecLevel change on Zone: " + zoneIdStr);
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": SecLevel change on Zone: " + signalDump);
                 else if (sigType == TObbevoSigType.dstZoneSt)
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": State Zone: " + zoneIdStr);
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.High,logMessage + ": State Zone: " + signalDump);
 
                 ServerItemClass serverItem = systemItem.ServerItems.Where(x => x.Item_Server_Id == serverId).FirstOrDefault();
                 if (serverItem == null)
                 {
-                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,string.Format(string.Format("{0}: ServerId=[{1}] not found in VMS", logMessage, serverId)));
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,string.Format("{0}: ServerId=[{1}] not found in VMS", logMessage, serverId));
                     return;
                 }
 
                 ZoneItemClass zoneItem = serverItem.ZoneItems.Where(x => x.Item_Zone_Id == zoneId).FirstOrDefault();
                 if (zoneItem == null)
                 {
-                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,string.Format(string.Format("{0}: ServerId=[{1}] ZoneId=[{2}] not found in VMS", logMessage, serverId, zoneId)));
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low,string.Format("{0}: ServerId=[{1}] ZoneId=[{2}] not found in VMS", logMessage, serverId, zoneId));
                     return;
                 }
 
@@ -1180,10 +1178,10 @@ namespace WelvaZa.Background
                 switch (sigType)
                 {
                     case TObbevoSigType.dstCmdOut: //9
-                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, logMessage + ": Command Out for: " + zoneIdStr);
+                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, logMessage + ": Command Out for: " + signalDump);
                         break;
                     case TObbevoSigType.dstResult: //11
-                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, logMessage + ": Command Result " + TObbevoConstants.Print((uint)garnoTroSignal.Result) + " for: " + zoneIdStr);
+                        WelvaZaDefinition.Log(LogType.Info, LogginLevel.High, logMessage + ": Command Result " + TObbevoConstants.Print(garnoTroSignal.Result) + " for: " + signalDump);
                         break;
                     default:
                         WelvaZaDefinition.Log(LogType.Warn, LogginLevel.High,
@@ -1549,13 +1547,13 @@ namespace WelvaZa.Background
 
           private object ThreadManager()
         {
-            string sStr = "[Thread_Main]";
+            string logMessage = "[Thread_Main]";
             _stopEvent.Set();
             _THREAD_MAIN_STOP = true;
 
             if (_thread != null)
             {
-                WelvaZaDefinition.Log(LogType.Info,LogginLevel.Low,sStr + " Old thread closed!!");
+                WelvaZaDefinition.Log(LogType.Info,LogginLevel.Low,logMessage + " Old thread closed!!");
                 _thread.Join();
             }
             _THREAD_MAIN_STOP = false;
@@ -1564,7 +1562,7 @@ namespace WelvaZa.Background
             _stopEvent.Reset();
             _thread = new Thread(Run);
             _thread.Name = "OBBEVO Manager";
-            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,sStr + " Started!");
+            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,logMessage + " Started!");
             _thread.Start();
 
             return null;
@@ -1572,19 +1570,19 @@ namespace WelvaZa.Background
 
         private object Thread_CmdManager()
         {
-            string sStr = "[Thread_Cmd]";
+            string logMessage = "[Thread_Cmd]";
             _stopEventCMD.Set();
             _THREAD_CMD_STOP = true;
 
             if (_threadCMD != null)
             {
-                WelvaZaDefinition.Log(LogType.Info,LogginLevel.Low,sStr + " Old thread closed!!");
+                WelvaZaDefinition.Log(LogType.Info,LogginLevel.Low,logMessage + " Old thread closed!!");
                 _threadCMD.Join();
             }
             _THREAD_CMD_STOP = false;
             _threadCMD = new Thread(CommandElaboration);
             _threadCMD.Name = "OBBEVO Command Manager";
-            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,sStr + " Started!");
+            WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low,logMessage + " Started!");
             _threadCMD.Start();
 
             return null;

@@ -126,14 +126,14 @@ namespace WelvaZa.DataModel
         /// config file is read again on every access.
         /// </summary>
         private static int _GarnoTroLagCmdMs = -1;
-        public static string GARNOTRO_LAGCMD_MSG_FIELDNAME = "GarnoTroLagCmdMs";
+        public static string GARNOTRO_LAGCMD_MS_FIELDNAME = "GarnoTroLagCmdMs";
         public static int GARNOTRO_LAGCMD_MS
         {
             get
             {
                 if (_GarnoTroLagCmdMs == -1)
                 {
-                    var fieldName = GARNOTRO_LAGCMD_MSG_FIELDNAME;
+                    var fieldName = GARNOTRO_LAGCMD_MS_FIELDNAME;
                     // This value is in milliseconds. A non-numeric value makes Convert.ToInt32
                     // throw, and the catch then falls back to 10.
                     int defaultValue = 10;//ms
@@ -149,7 +149,7 @@ namespace WelvaZa.DataModel
                             WriteLogFieldNotConfigured(fieldName, defaultValue.ToString());
                         }
                     }
-                    catch (Exception ex)
+                    catch
                     {
                         _GarnoTroLagCmdMs = defaultValue;
                         WriteLogFieldNotValid(fieldName, defaultValue.ToString());
@@ -218,7 +218,7 @@ namespace WelvaZa.DataModel
         {
             get
             {
-                if ((int)_StartupMode == (int)StartupMode.Null)
+                if (_StartupMode == StartupMode.Null)
                 {
                     var fieldName = STARTUP_MODE_FIELDNAME;
                     StartupMode defaultValue = StartupMode.Normal;
@@ -326,18 +326,16 @@ namespace WelvaZa.DataModel
                         }
                         else
                         {
-                            bool enableMessageCommunication = defaultValue;
                             _EnableMessageCommunication = defaultValue;
                             WriteLogFieldNotConfigured(fieldName, defaultValue.ToString());
-                            return enableMessageCommunication;
+                            return defaultValue;
                         }
                     }
                     catch
                     {
                         _EnableMessageCommunication = defaultValue;
-                        bool enableMessageCommunication = defaultValue;
                         WriteLogFieldNotValid(fieldName, defaultValue.ToString());
-                        return enableMessageCommunication;
+                        return defaultValue;
                     }
                 }
                 else
@@ -352,8 +350,7 @@ namespace WelvaZa.DataModel
 
         #region LOG_LEVEL
         /// <summary>
-        /// LogginLevel.Null is the "not read yet" sentinel. The comparison casts both sides to
-        /// byte.
+        /// LogginLevel.Null is the "not read yet" sentinel.
         /// </summary>
         private static LogginLevel _LogConfig = LogginLevel.Null;
         public static string LOG_LEVEL_FIELDNAME = "LogLevel";
@@ -361,7 +358,7 @@ namespace WelvaZa.DataModel
         {
             get
             {
-                if ((byte)_LogConfig == (byte)LogginLevel.Null)
+                if (_LogConfig == LogginLevel.Null)
                 {
                     var fieldName = LOG_LEVEL_FIELDNAME;
                     LogginLevel defaultValue = LogginLevel.Medium;
