@@ -62,7 +62,7 @@ namespace WelvaZa.DataModel
                     // A malformed id throws FormatException here and aborts the whole rebuild;
                     // only ids that parse but resolve to no item are skipped and logged.
                     Guid guid = new Guid(zoneId);
-                    Item zoneItem = Configuration.Instance.GetItemConfiguration(WelvaZaDefinition.WelvaZa_PluginId, WelvaZaDefinition.WelvaZa_ZonaDetectorKind, new Guid(zoneId));
+                    Item zoneItem = Configuration.Instance.GetItemConfiguration(WelvaZaDefinition.WelvaZa_PluginId, WelvaZaDefinition.WelvaZa_ZonaDetectorKind, guid);
                     if (zoneItem != null)
                     {
                         listZoneItem.Add(zoneItem);
@@ -126,7 +126,7 @@ namespace WelvaZa.DataModel
         }
 
 
-        internal Item Item_Cabinet_Releated_CameraItem
+        internal Item Item_Cabinet_Related_CameraItem
         {
             get
             {
@@ -304,10 +304,10 @@ namespace WelvaZa.DataModel
 
         public string PrintCameraLinked()
         {
-            if (Item_Cabinet_Releated_CameraItem == null)
+            if (Item_Cabinet_Related_CameraItem == null)
                 return "";
             else
-                return Item_Cabinet_Releated_CameraItem.Name;
+                return Item_Cabinet_Related_CameraItem.Name;
         }
         
 
@@ -392,70 +392,70 @@ namespace WelvaZa.DataModel
             // Normal, and Standby over Disable over Normal. The two branches do not override each
             // other; e.g. zones [Normal, Disable, Alarm] give Disable then stay Disable, while
             // [Normal, Alarm, Disable] give Alarm. With no zones the result is Unknown.
-            VMS_CabinetState cabintState = VMS_CabinetState.Unknown;
+            VMS_CabinetState cabinetState = VMS_CabinetState.Unknown;
             foreach (var Zone in ZoneItems)
             {
                 switch (Zone.ItemTemp_Zone_State)
                 {
                     case MIPItems.VMS_ZoneState.Normal:
-                        switch (cabintState)
+                        switch (cabinetState)
                         {
                             case VMS_CabinetState.Normal:
                                 break;
                             case VMS_CabinetState.NotDefined:
                             case VMS_CabinetState.Unknown:
-                                cabintState = VMS_CabinetState.Normal;
+                                cabinetState = VMS_CabinetState.Normal;
                                 break;
                         }
                         break;
                     case MIPItems.VMS_ZoneState.Prealarm:
-                        if (cabintState == VMS_CabinetState.Prealarm || cabintState == VMS_CabinetState.Normal || cabintState == VMS_CabinetState.NotDefined || cabintState == VMS_CabinetState.Unknown)
+                        if (cabinetState == VMS_CabinetState.Prealarm || cabinetState == VMS_CabinetState.Normal || cabinetState == VMS_CabinetState.NotDefined || cabinetState == VMS_CabinetState.Unknown)
                         {
-                            cabintState = VMS_CabinetState.Prealarm;
+                            cabinetState = VMS_CabinetState.Prealarm;
                         }
                         break;
                     case MIPItems.VMS_ZoneState.Alarm:
-                        if (cabintState == VMS_CabinetState.Alarm || cabintState == VMS_CabinetState.Prealarm || cabintState == VMS_CabinetState.Normal || cabintState == VMS_CabinetState.NotDefined || cabintState == VMS_CabinetState.Unknown)
+                        if (cabinetState == VMS_CabinetState.Alarm || cabinetState == VMS_CabinetState.Prealarm || cabinetState == VMS_CabinetState.Normal || cabinetState == VMS_CabinetState.NotDefined || cabinetState == VMS_CabinetState.Unknown)
                         {
-                            cabintState = VMS_CabinetState.Alarm;
+                            cabinetState = VMS_CabinetState.Alarm;
                         }
                         break;
                     case MIPItems.VMS_ZoneState.Tamper:
-                        if (cabintState == VMS_CabinetState.Tamper || cabintState == VMS_CabinetState.Alarm || cabintState == VMS_CabinetState.Prealarm || cabintState == VMS_CabinetState.Normal || cabintState == VMS_CabinetState.NotDefined || cabintState == VMS_CabinetState.Unknown)
+                        if (cabinetState == VMS_CabinetState.Tamper || cabinetState == VMS_CabinetState.Alarm || cabinetState == VMS_CabinetState.Prealarm || cabinetState == VMS_CabinetState.Normal || cabinetState == VMS_CabinetState.NotDefined || cabinetState == VMS_CabinetState.Unknown)
                         {
-                            cabintState = VMS_CabinetState.Tamper;
+                            cabinetState = VMS_CabinetState.Tamper;
                         }
                         break;
                     case MIPItems.VMS_ZoneState.Fault:
-                        if (cabintState == VMS_CabinetState.Fault || cabintState == VMS_CabinetState.Tamper || cabintState == VMS_CabinetState.Alarm || cabintState == VMS_CabinetState.Prealarm || cabintState == VMS_CabinetState.Normal || cabintState == VMS_CabinetState.NotDefined || cabintState == VMS_CabinetState.Unknown)
+                        if (cabinetState == VMS_CabinetState.Fault || cabinetState == VMS_CabinetState.Tamper || cabinetState == VMS_CabinetState.Alarm || cabinetState == VMS_CabinetState.Prealarm || cabinetState == VMS_CabinetState.Normal || cabinetState == VMS_CabinetState.NotDefined || cabinetState == VMS_CabinetState.Unknown)
                         {
-                            cabintState = VMS_CabinetState.Fault;
+                            cabinetState = VMS_CabinetState.Fault;
                         }
                         break;
                     case MIPItems.VMS_ZoneState.Disable:
-                        if (cabintState == VMS_CabinetState.Disable || cabintState == VMS_CabinetState.Normal || cabintState == VMS_CabinetState.NotDefined || cabintState == VMS_CabinetState.Unknown)
+                        if (cabinetState == VMS_CabinetState.Disable || cabinetState == VMS_CabinetState.Normal || cabinetState == VMS_CabinetState.NotDefined || cabinetState == VMS_CabinetState.Unknown)
                         {
-                            cabintState = VMS_CabinetState.Disable;
+                            cabinetState = VMS_CabinetState.Disable;
                         }
                         break;
                     case MIPItems.VMS_ZoneState.Standby:
-                        if (cabintState == VMS_CabinetState.Standby || cabintState == VMS_CabinetState.Disable || cabintState == VMS_CabinetState.Normal || cabintState == VMS_CabinetState.NotDefined || cabintState == VMS_CabinetState.Unknown)
+                        if (cabinetState == VMS_CabinetState.Standby || cabinetState == VMS_CabinetState.Disable || cabinetState == VMS_CabinetState.Normal || cabinetState == VMS_CabinetState.NotDefined || cabinetState == VMS_CabinetState.Unknown)
                         {
-                            cabintState = VMS_CabinetState.Standby;
+                            cabinetState = VMS_CabinetState.Standby;
                         }
                         break;
                     // NotDefined only replaces NotDefined or Unknown, so any known zone state wins
                     // over it.
                     case MIPItems.VMS_ZoneState.NotDefined:
-                        if (cabintState == VMS_CabinetState.NotDefined || cabintState == VMS_CabinetState.Unknown)
+                        if (cabinetState == VMS_CabinetState.NotDefined || cabinetState == VMS_CabinetState.Unknown)
                         {
-                            cabintState = VMS_CabinetState.NotDefined;
+                            cabinetState = VMS_CabinetState.NotDefined;
                         }
                         break;
                     case MIPItems.VMS_ZoneState.Unknown:
-                        if (cabintState == VMS_CabinetState.Unknown)
+                        if (cabinetState == VMS_CabinetState.Unknown)
                         {
-                            cabintState = VMS_CabinetState.Unknown;
+                            cabinetState = VMS_CabinetState.Unknown;
                         }
                         break;
 
@@ -463,7 +463,7 @@ namespace WelvaZa.DataModel
             }
             // Default icon covers NotDefined, Unknown and any unlisted enum value.
             Guid imageGuid = WelvaZaDefinition.WelvaZa_Cabinet_NotDefined;
-            switch (cabintState)
+            switch (cabinetState)
             {
                 case VMS_CabinetState.Normal:
                     imageGuid = WelvaZaDefinition.WelvaZa_Cabinet_Normal;
@@ -501,7 +501,7 @@ namespace WelvaZa.DataModel
                     break;
             }
             // State and icon are written only in memory here; persisting is left to the caller.
-            ItemTemp_Cabinet_State = cabintState;
+            ItemTemp_Cabinet_State = cabinetState;
             _item.MapIconKey = imageGuid;
         }
 
@@ -522,10 +522,10 @@ namespace WelvaZa.DataModel
             {
                 FQID _cameraEventSource = null;
                 string _cameraName = "";
-                if (Item_Cabinet_Releated_CameraItem != null)
+                if (Item_Cabinet_Related_CameraItem != null)
                 {
-                    _cameraEventSource = Item_Cabinet_Releated_CameraItem.FQID;
-                    _cameraName = Item_Cabinet_Releated_CameraItem.Name;
+                    _cameraEventSource = Item_Cabinet_Related_CameraItem.FQID;
+                    _cameraName = Item_Cabinet_Related_CameraItem.Name;
                 }
 
                 // The event source is always the cabinet item itself; the camera goes only in the

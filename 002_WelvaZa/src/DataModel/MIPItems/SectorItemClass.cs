@@ -115,7 +115,7 @@ namespace WelvaZa.DataModel.MIPItems
             Item_Sector_Zones = Utility_Convertion.SerializeListObjectId(listObjectIdLineAggregated);
         }
 
-        public List<string> GetObjectIdLiesFrom_ObbevoArray(ushort serverId, ushort[] arr)
+        public List<string> GetObjectIdLinksFrom_ObbevoArray(ushort serverId, ushort[] arr)
         {
             string _logHeader = "[SetSector_Zones]";
             List<string> listObjectId = new List<string>();
@@ -125,11 +125,10 @@ namespace WelvaZa.DataModel.MIPItems
             {
                 for (int i = 0; i < arr.Length; i++)
                 {
-                    ushort found = arr[i];
+                    ushort zoneId = arr[i];
                     // ushort.MaxValue ends the list; ids after it are never read, even if the
                     // array is longer.
-                    if (found == ushort.MaxValue) break;
-                    ushort zoneId = found;
+                    if (zoneId == ushort.MaxValue) break;
                     ZoneItemClass _vmsZone = new ZoneItemClass(ServerItem, serverId, zoneId);
                     // A zone id with no matching item in the VMS is logged and left out, so the
                     // stored links only ever name zones that exist when the sector is created or
@@ -137,7 +136,7 @@ namespace WelvaZa.DataModel.MIPItems
                     if(_vmsZone._item != null)
                         listObjectId.Add(_vmsZone.VMS_ObjectID.ToString());
                     else
-                        WelvaZaDefinition.Log(LogType.Warn, LogginLevel.Low, string.Format(string.Format("{0}: ObbevoZone <ServerId[{1}], ZoneId[{2}]> is not saved as link into vms, because is not found as item in the vms", _logHeader, serverId, zoneId)));
+                        WelvaZaDefinition.Log(LogType.Warn, LogginLevel.Low, string.Format("{0}: ObbevoZone <ServerId[{1}], ZoneId[{2}]> is not saved as link into vms, because is not found as item in the vms", _logHeader, serverId, zoneId));
                 }
             }
             return listObjectId;
@@ -200,7 +199,7 @@ namespace WelvaZa.DataModel.MIPItems
                 }
                 else
                     //ERROR: the sector has no parent server in the vms
-                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format(string.Format("Sector[serverId:{0}, sectorId:{1}] vms_ServerItem is null, no parent is saved in VMS", Item_Sector_ServerId, Item_Sector_Id)));
+                    WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format("Sector[serverId:{0}, sectorId:{1}] vms_ServerItem is null, no parent is saved in VMS", Item_Sector_ServerId, Item_Sector_Id));
 
                 return null;
             }
@@ -278,7 +277,7 @@ namespace WelvaZa.DataModel.MIPItems
 
                 // The links are resolved against the stored server id of this sector, not against
                 // the parent server item.
-                List<string> list_ObjectId = GetObjectIdLiesFrom_ObbevoArray(Item_Sector_ServerId, _garnoTroAreaSectInfo.Links);
+                List<string> list_ObjectId = GetObjectIdLinksFrom_ObbevoArray(Item_Sector_ServerId, _garnoTroAreaSectInfo.Links);
                 string _strSector_Zones = Utility_Convertion.SerializeListObjectId(list_ObjectId);
 
                 string _tmpSector_NameOBBEVO = _garnoTroAreaSectInfo.Name.GetStrFromCharArray();
@@ -320,7 +319,7 @@ namespace WelvaZa.DataModel.MIPItems
             Item_Sector_Id = sectorIndex;
             Item_Sector_Name = _tmpOBBEVO_Sector_NameMap;
 
-            List<string> list_ObjectId = GetObjectIdLiesFrom_ObbevoArray(serverItem.Item_Server_Id, _garnoTroAreaSectInfo.Links);
+            List<string> list_ObjectId = GetObjectIdLinksFrom_ObbevoArray(serverItem.Item_Server_Id, _garnoTroAreaSectInfo.Links);
             SetSector_Zones(list_ObjectId);
 
             VMS_Register();
@@ -450,23 +449,23 @@ namespace WelvaZa.DataModel.MIPItems
             List<SectorItemClass> _sectorItemsCopiedFromMIP = new List<SectorItemClass>();
             // Items are matched to the old list by object id; an item with no match keeps the zone
             // links and map icon key it was read with.
-            foreach (Item _cabinetItem in sectorItemsReadFromMIP)
+            foreach (Item _sectorItem in sectorItemsReadFromMIP)
             {
-                SectorItemClass _cabinetMIP = new SectorItemClass(_cabinetItem);
+                SectorItemClass _sectorMIP = new SectorItemClass(_sectorItem);
 
                 if (_sectors != null)
                 {
                     // If two old entries share the same object id, only the first one found is
                     // used.
-                    SectorItemClass _cabinetNEW = _sectors.Find(x => x.VMS_ObjectID == _cabinetItem.FQID.ObjectId);
-                    if (_cabinetNEW != null)
+                    SectorItemClass _sectorFound = _sectors.Find(x => x.VMS_ObjectID == _sectorItem.FQID.ObjectId);
+                    if (_sectorFound != null)
                     {
-                        //RESTORED the old fields into the new cabinet read from MIP
-                        _cabinetMIP.Item_Sector_Zones = _cabinetNEW.Item_Sector_Zones;
-                        _cabinetMIP._item.MapIconKey = _cabinetNEW._item.MapIconKey;
+                        //RESTORED the old fields into the new sector read from MIP
+                        _sectorMIP.Item_Sector_Zones = _sectorFound.Item_Sector_Zones;
+                        _sectorMIP._item.MapIconKey = _sectorFound._item.MapIconKey;
                     }
                 }
-                _sectorItemsCopiedFromMIP.Add(_cabinetMIP);
+                _sectorItemsCopiedFromMIP.Add(_sectorMIP);
             }
             // The result is sorted by sector name, not in the order read from MIP.
             return _sectorItemsCopiedFromMIP.OrderBy(x => x.Item_Sector_Name).ToList();

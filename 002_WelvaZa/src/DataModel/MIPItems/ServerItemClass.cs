@@ -24,7 +24,7 @@ namespace WelvaZa.DataModel.MIPItems
 		static private string _KEY_REG_DEAMAPSERVER_PASSWORD = "DEAMAPSERVER_PASSWORD";
 		static private string _KEY_REG_DEAMAPSERVER_IS_TCP_CONNECTION = "DEAMAPSERVER_IS_TCP_CONNECTION";
 		static private string _KEY_REG_DEAMAPSERVER_PORT = "DEAMAPSERVER_PORT";
-		static private string _KEY_REG_DEAMAPSERVER_RELATED_FQUID = "RelatedFQID";
+		static private string _KEY_REG_DEAMAPSERVER_RELATED_FQID = "RelatedFQID";
 		static private string _KEY_REG_DISABLED = "DISABLED";
 
 		//Temporanei
@@ -241,29 +241,27 @@ namespace WelvaZa.DataModel.MIPItems
 		/// The related item is stored as FQID XML, and an empty string means none. The getter
 		/// resolves it against the configuration on every call.
 		/// </summary>
-		internal Item Item_Server_RelatedFQUID
+		internal Item Item_Server_RelatedFQID
 		{
 			get
 			{
-				Item tItem = null;
 				// The check uses the key constant, so it tests the stored property value rather
 				// than the literal string.
-				if (!VMS_IsNullOrEmpty(_KEY_REG_DEAMAPSERVER_RELATED_FQUID))
+				if (!VMS_IsNullOrEmpty(_KEY_REG_DEAMAPSERVER_RELATED_FQID))
 				{
-					FQID i = new FQID(_item.Properties[_KEY_REG_DEAMAPSERVER_RELATED_FQUID]);
-					tItem = Configuration.Instance.GetItem(i);
-					return tItem;
+					FQID relatedFqid = new FQID(_item.Properties[_KEY_REG_DEAMAPSERVER_RELATED_FQID]);
+					return Configuration.Instance.GetItem(relatedFqid);
 				}
-				return tItem;
+				return null;
 			}
 			set
 			{
 				try
 				{
 					if (value != null)
-						_item.Properties[_KEY_REG_DEAMAPSERVER_RELATED_FQUID] = value.FQID.ToXmlNode().OuterXml;
+						_item.Properties[_KEY_REG_DEAMAPSERVER_RELATED_FQID] = value.FQID.ToXmlNode().OuterXml;
 					else
-						_item.Properties[_KEY_REG_DEAMAPSERVER_RELATED_FQUID] = "";
+						_item.Properties[_KEY_REG_DEAMAPSERVER_RELATED_FQID] = "";
 				}
 				catch (Exception e)
 				{
@@ -760,7 +758,7 @@ namespace WelvaZa.DataModel.MIPItems
 		{
 			this._item = _item;
 
-			bool isToReinsert = true;
+			bool defaultIsTcpConnection = true;
 			bool isToSaveItem = false;
 
 
@@ -768,9 +766,9 @@ namespace WelvaZa.DataModel.MIPItems
 
 			if (!_item.Properties.ContainsKey(_KEY_REG_DEAMAPSERVER_IS_TCP_CONNECTION))
 			{
-				_item.Properties.Add(_KEY_REG_DEAMAPSERVER_IS_TCP_CONNECTION, isToReinsert.ToString());
+				_item.Properties.Add(_KEY_REG_DEAMAPSERVER_IS_TCP_CONNECTION, defaultIsTcpConnection.ToString());
 				isToSaveItem = true;
-				WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("Server[{0}] _WelvaZa_CONFIG_DEAMAPSERVER_IS_TCP_CONNECTION is missing, added with value [{1}]", Item_Server_Name, isToReinsert));
+				WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format("Server[{0}] _WelvaZa_CONFIG_DEAMAPSERVER_IS_TCP_CONNECTION is missing, added with value [{1}]", Item_Server_Name, defaultIsTcpConnection));
 			}
 
 			if (isToSaveItem)
@@ -815,7 +813,7 @@ namespace WelvaZa.DataModel.MIPItems
 			doSave = VMS_AddProperty(_KEY_REG_DEAMAPSERVER_PASSWORD, "12345678") || doSave;
 			doSave = VMS_AddProperty(_KEY_REG_DEAMAPSERVER_IS_TCP_CONNECTION, "true") || doSave;
 			doSave = VMS_AddProperty(_KEY_REG_DEAMAPSERVER_PORT, "8889") || doSave;
-			doSave = VMS_AddProperty(_KEY_REG_DEAMAPSERVER_RELATED_FQUID, "") || doSave;
+			doSave = VMS_AddProperty(_KEY_REG_DEAMAPSERVER_RELATED_FQID, "") || doSave;
 			doSave = VMS_AddProperty(_KEY_REG_DISABLED, "true") || doSave;
 
 			if (doSave)
@@ -876,7 +874,7 @@ namespace WelvaZa.DataModel.MIPItems
 		}
 
 		/// <summary>
-		/// La configurazione √® corretta?
+		/// La configurazione è corretta?
 		/// </summary>
 		public bool Server_IsValidConnectionConfig()
 		{
@@ -910,8 +908,8 @@ namespace WelvaZa.DataModel.MIPItems
 
 				bool isRelatedItemAdded = false;
 				FQID fqidRelatedCamera = null;
-				if (Item_Server_RelatedFQUID != null)
-					fqidRelatedCamera = Item_Server_RelatedFQUID.FQID;
+				if (Item_Server_RelatedFQID != null)
+					fqidRelatedCamera = Item_Server_RelatedFQID.FQID;
 
 				EventHeader eventHeader = new EventHeader
 				{
@@ -1234,7 +1232,7 @@ namespace WelvaZa.DataModel.MIPItems
 					readedServer.Item_Server_Name = itemRead.Item_Server_Name;
 					readedServer.Item_Server_Password = itemRead.Item_Server_Password;
 					readedServer.Item_Server_Port = itemRead.Item_Server_Port;
-					readedServer.Item_Server_RelatedFQUID = itemRead.Item_Server_RelatedFQUID;
+					readedServer.Item_Server_RelatedFQID = itemRead.Item_Server_RelatedFQID;
 					readedServer.Item_Server_Username = itemRead.Item_Server_Username;
 				}
 				else
@@ -1255,7 +1253,7 @@ namespace WelvaZa.DataModel.MIPItems
 		#region UpdateTemporaryFields
 
 		/// <summary>
-		/// Quando viene modificata la configurazione smart client allora √® necessario aggiornare la memoria.
+		/// Quando viene modificata la configurazione smart client allora è necessario aggiornare la memoria.
 		/// </summary>
 		public static List<ServerItemClass> AllignTempFieldsInItem(List<Item> serverItemsReadFromMIP, List<ServerItemClass> _servers)
 		{

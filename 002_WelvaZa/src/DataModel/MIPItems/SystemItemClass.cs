@@ -174,8 +174,8 @@ namespace WelvaZa.DataModel.MIPItems {
             List<SectorItemClass> TempSectorObbevoMaps = new List<SectorItemClass>();
 
             foreach (ServerItemClass serverItem in WelvaZaBackground.systemItem.ServerItems) {
-                foreach (SectorItemClass zoneItem in serverItem.SectorItems) {
-                    TempSectorObbevoMaps.Add(zoneItem);
+                foreach (SectorItemClass sectorItem in serverItem.SectorItems) {
+                    TempSectorObbevoMaps.Add(sectorItem);
                 }
             }
 
@@ -189,8 +189,8 @@ namespace WelvaZa.DataModel.MIPItems {
             List<CabinetItemClass> TempCabinetObbevoMaps = new List<CabinetItemClass>();
 
             foreach (ServerItemClass serverItem in WelvaZaBackground.systemItem.ServerItems) {
-                foreach (CabinetItemClass zoneItem in serverItem.CabinetItems) {
-                    TempCabinetObbevoMaps.Add(zoneItem);
+                foreach (CabinetItemClass cabinetItem in serverItem.CabinetItems) {
+                    TempCabinetObbevoMaps.Add(cabinetItem);
                 }
             }
 
@@ -323,39 +323,39 @@ namespace WelvaZa.DataModel.MIPItems {
         /// </summary>
         public void RefreshZonesAfterChangeConfig() {
             // Accumulates the zone count across all servers for the log line only.
-            int index = 0;
+            int zoneCount = 0;
             foreach (ServerItemClass server in ServerItems) {
                 server.ForceAllignZones();
-                index += server.ZoneItems.Count;
+                zoneCount += server.ZoneItems.Count;
             }
             WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium,
-                string.Format("Refresh memory for ({0} Zones configured on all servers) completed, after change config event", index));
+                string.Format("Refresh memory for ({0} Zones configured on all servers) completed, after change config event", zoneCount));
         }
 
         /// <summary>
         /// Method to refresh Sector memories
         /// </summary>
         public void RefreshSectorsAfterChangeConfig() {
-            int index = 0;
+            int sectorCount = 0;
             foreach (ServerItemClass server in ServerItems) {
                 server.ForceAllignSectors();
-                index += server.SectorItems.Count;
+                sectorCount += server.SectorItems.Count;
             }
             WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium,
-                string.Format("Refresh memory for ({0} Sectors configured on all servers) completed, after change config event", index));
+                string.Format("Refresh memory for ({0} Sectors configured on all servers) completed, after change config event", sectorCount));
         }
 
         /// <summary>
         /// Method to refresh groups memories
         /// </summary>
         public void RefreshCabinetsAfterChangeConfig() {
-            int index = 0;
+            int cabinetCount = 0;
             foreach (ServerItemClass server in ServerItems) {
                 server.ForceAllignCabinets();
-                index += server.CabinetItems.Count;
+                cabinetCount += server.CabinetItems.Count;
             }
             WelvaZaDefinition.Log(LogType.Info, LogginLevel.Medium,
-                string.Format("Refresh memory for ({0} Cabinets configured on all servers) completed, after change config event", index));
+                string.Format("Refresh memory for ({0} Cabinets configured on all servers) completed, after change config event", cabinetCount));
         }
 
         public void ReloadtServerList() {
@@ -498,8 +498,8 @@ namespace WelvaZa.DataModel.MIPItems {
                 
                 //print OBBEVO sectors
                 WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + $" SERVER[{serverItem.Item_Server_Name}] SECTORS({serverItem.SectorItems.Count})");
-                foreach (SectorItemClass zoneItem in serverItem.SectorItems) {
-                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + " SERVER[" + serverItem.Item_Server_Name + "] -SECTOR: " + zoneItem.VMS_PrintProperties());
+                foreach (SectorItemClass sectorItem in serverItem.SectorItems) {
+                    WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, MethodName + " SERVER[" + serverItem.Item_Server_Name + "] -SECTOR: " + sectorItem.VMS_PrintProperties());
                 }
                 
                 //print OBBEVO zones

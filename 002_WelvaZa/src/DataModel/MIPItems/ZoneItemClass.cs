@@ -17,7 +17,7 @@ namespace WelvaZa.DataModel.MIPItems
         static public string _KEY_REG_ZONE_PROPERTY_ID = "ZONE_ID";
         static public string _KEY_REG_ZONE_PROPERTY_NAME_OBBEVO = "ZONE_NAME_OBBEVO";
         static public string _KEY_REG_ZONE_PROPERTY_PART_NUMBER = "ZONE_PART_NUMBER";
-        static public string _KEY_REG_ZONE_RELATED_FQUID = "RelatedFQID";
+        static public string _KEY_REG_ZONE_RELATED_FQID = "RelatedFQID";
 
         static public string _KEY_TEMP_ZONE_PROPERTY_MODE = "ZONE_MODE";
         static public string _KEY_TEMP_ZONE_PROPERTY_STATE = "ZONE_STATE";
@@ -378,9 +378,9 @@ namespace WelvaZa.DataModel.MIPItems
             {
                 // The name of the property key is checked here, not its stored value, so a cleared
                 // or missing camera link still reaches the FQID constructor.
-                if (VMS_IsNullOrEmpty(_KEY_REG_ZONE_RELATED_FQUID) == false)
+                if (VMS_IsNullOrEmpty(_KEY_REG_ZONE_RELATED_FQID) == false)
                 {
-                    FQID rwFQID = new FQID(_item.Properties[_KEY_REG_ZONE_RELATED_FQUID]);
+                    FQID rwFQID = new FQID(_item.Properties[_KEY_REG_ZONE_RELATED_FQID]);
                     return VideoOS.Platform.Configuration.Instance.GetItem(rwFQID);
                 }
                 return null;
@@ -393,13 +393,13 @@ namespace WelvaZa.DataModel.MIPItems
                     {
                         // A cleared link is stored as an empty string rather than by removing the
                         // key.
-                        _item.Properties[_KEY_REG_ZONE_RELATED_FQUID] = "";
+                        _item.Properties[_KEY_REG_ZONE_RELATED_FQID] = "";
                     }
                     else
                     {
                         // The camera is stored as the XML form of its FQID, which the getter
                         // rebuilds with the FQID constructor.
-                        _item.Properties[_KEY_REG_ZONE_RELATED_FQUID] = value.FQID.ToXmlNode().OuterXml;
+                        _item.Properties[_KEY_REG_ZONE_RELATED_FQID] = value.FQID.ToXmlNode().OuterXml;
                     }
 
                 }
@@ -505,7 +505,7 @@ namespace WelvaZa.DataModel.MIPItems
             changed_item = changed_item | VMS_AddProperty(_KEY_REG_ZONE_PROPERTY_ID, "1");
             changed_item = changed_item | VMS_AddProperty(_KEY_REG_ZONE_PROPERTY_NAME_OBBEVO, "");
             changed_item = changed_item | VMS_AddProperty(_KEY_REG_ZONE_PROPERTY_PART_NUMBER, "0");
-            changed_item = changed_item | VMS_AddProperty(_KEY_REG_ZONE_RELATED_FQUID, "");
+            changed_item = changed_item | VMS_AddProperty(_KEY_REG_ZONE_RELATED_FQID, "");
 
             // The item is saved only when at least one key was added, so already complete items
             // are not written again.
@@ -519,21 +519,21 @@ namespace WelvaZa.DataModel.MIPItems
         private bool Send_GarnoTro_Cmd(VelreRia.VelreRia _velreRiaLib, TGarnoTroOperations op, uint part1, uint part2)
         {
             // True when the controller accepted the command.
-            bool changed = false;
+            bool accepted = false;
             // send command
             try
             {
                 // The controller call uses the stored server and zone ids; a stored value that
                 // cannot be read as a ushort reaches here as 0.
                 uint result = _velreRiaLib._GarnoTroOperation(Item_Zone_ServerId, Item_Zone_Id, op, part1, part2);
-                changed = result == TObbevoConstants.GARNOTRO_OPOK;
+                accepted = result == TObbevoConstants.GARNOTRO_OPOK;
                 WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, string.Format($"<GARNOTRO> _GarnoTroOperation - ServerId=[{Item_Zone_ServerId}] ZoneId=[{Item_Zone_Id}] Op=[{op}] Par1=[{part1}] Par2=[{part2}]. Command completed, result=[{result}]"));
             }
             catch (Exception e)
             {
                 WelvaZaDefinition.Log(LogType.Error, LogginLevel.Low, string.Format($"<GARNOTRO> _GarnoTroOperation - ServerId=[{Item_Zone_ServerId}] ZoneId=[{Item_Zone_Id}] Op=[{op}] Par1=[{part1}] Par2=[{part2}]. Command error, exception " + e?.ToString()));
             }
-            return changed;
+            return accepted;
         }
 
         public bool Send_GarnoTro_Inclusion_Cmd(VelreRia.VelreRia _velreRiaLib)
@@ -815,7 +815,7 @@ namespace WelvaZa.DataModel.MIPItems
             string sMethod = $"[SetZoneState]";
             // Every previous value is captured before SetMode and the switches overwrite the
             // stored properties, because the change test at the end compares against these copies.
-            VMS_ZoneState escluded_ZoneState = ItemTemp_Zone_State;
+            VMS_ZoneState old_ZoneState = ItemTemp_Zone_State;
             VMS_ZoneMode old_ZoneMode = ItemTemp_Zone_Mode;
             ushort old_zoneLevel = ItemTemp_Zone_Level;
             string old_zoneLevelDetails = ItemTemp_Zone_Level_Details;
@@ -958,11 +958,11 @@ namespace WelvaZa.DataModel.MIPItems
             // set symbol
             if (_serverItem.ItemTemp_Server_View == VMS_ServerView.diagnostic) _item.MapIconKey = newViewIdIcon;
             // set event
-            if (old_ZoneMode != new_ZoneMode || escluded_ZoneState != new_ZoneState || old_zoneLevel != new_zoneLevel || old_zoneLevelDetails != new_zoneLevelDetails)
+            if (old_ZoneMode != new_ZoneMode || old_ZoneState != new_ZoneState || old_zoneLevel != new_zoneLevel || old_zoneLevelDetails != new_zoneLevelDetails)
             {
                 ResultEventCreation eventCreationResult = GenerateEvent(sEvent_Message, VMS_ZoneEventType.diagnostic);
                 WelvaZaDefinition.Log(LogType.Debug, LogginLevel.Low, $"{sMethod}: SERVER[{_serverItem.Item_Server_Name}] ZONE[{Item_Zone_Name}] - ServerId=[{_serverItem.Item_Server_Id}] ZoneId=[{Item_Zone_Id}] " +
-                                                                    $" PartNumber[{Item_Zone_PartNumber}]  Sig[{garnoTroSignal.SigType}]  Event[{sEvent_Message}] Event_Details[{new_zoneLevelDetails}] Level[{old_zoneLevel}->{new_zoneLevel}] Mode=[{old_ZoneMode}->{new_ZoneMode}] State=[{escluded_ZoneState}->{new_ZoneState}]" +
+                                                                    $" PartNumber[{Item_Zone_PartNumber}]  Sig[{garnoTroSignal.SigType}]  Event[{sEvent_Message}] Event_Details[{new_zoneLevelDetails}] Level[{old_zoneLevel}->{new_zoneLevel}] Mode=[{old_ZoneMode}->{new_ZoneMode}] State=[{old_ZoneState}->{new_ZoneState}]" +
                                                                     $" Event=[" + eventCreationResult.PrintResult() + "]. State variation!");
                 changed = true;
             }
@@ -1124,7 +1124,7 @@ namespace WelvaZa.DataModel.MIPItems
                 VideoOS.Platform.EnvironmentManager.Instance.SendMessage(message);
                 return results;
             }
-            results = new ResultEventCreation(ResultEventCreation.Reult.NoEvent, string.Empty); ;
+            results = new ResultEventCreation(ResultEventCreation.Reult.NoEvent, string.Empty);
             return results;
         }
 
@@ -1222,11 +1222,11 @@ namespace WelvaZa.DataModel.MIPItems
         /// lose live state. Items with no match keep whatever the VMS returned; the result is
         /// sorted by zone name.
         /// </summary>
-        static public List<ZoneItemClass> AllignTempFieldsInItem(List<Item> zonerItemsReadFromMIP, List<ZoneItemClass> _zones)
+        static public List<ZoneItemClass> AllignTempFieldsInItem(List<Item> zoneItemsReadFromMIP, List<ZoneItemClass> _zones)
         {
             // reload from VMS
             List<ZoneItemClass> mipItems = new List<ZoneItemClass>();
-            foreach (Item _zoneItem in zonerItemsReadFromMIP)
+            foreach (Item _zoneItem in zoneItemsReadFromMIP)
             {
                 // allign all information to new VMS Zone Items
                 ZoneItemClass zItem = new ZoneItemClass(_zoneItem);
@@ -1234,16 +1234,16 @@ namespace WelvaZa.DataModel.MIPItems
                 if (_zones != null)
                 {
                     // Matching is by object id; if two old wrappers share one id, the first wins.
-                    ZoneItemClass zitem = _zones.Where(x => x.VMS_ObjectID == _zoneItem.FQID.ObjectId).FirstOrDefault();
-                    if (zitem != null)
+                    ZoneItemClass zoneItemSaved = _zones.Where(x => x.VMS_ObjectID == _zoneItem.FQID.ObjectId).FirstOrDefault();
+                    if (zoneItemSaved != null)
                     {
-                        zItem.ItemTemp_Zone_State = zitem.ItemTemp_Zone_State;
-                        zItem.ItemTemp_Zone_Level = zitem.ItemTemp_Zone_Level;
-                        zItem.ItemTemp_Zone_Level_Details = zitem.ItemTemp_Zone_Level_Details;
-                        zItem.ItemTemp_Zone_Mode = zitem.ItemTemp_Zone_Mode;
-                        zItem.ItemTemp_Zone_SecurityLevel = zitem.ItemTemp_Zone_SecurityLevel;
-                        zItem.ItemTemp_Zone_LastUpdate = zitem.ItemTemp_Zone_LastUpdate;
-                        zItem._item.MapIconKey = zitem._item.MapIconKey;
+                        zItem.ItemTemp_Zone_State = zoneItemSaved.ItemTemp_Zone_State;
+                        zItem.ItemTemp_Zone_Level = zoneItemSaved.ItemTemp_Zone_Level;
+                        zItem.ItemTemp_Zone_Level_Details = zoneItemSaved.ItemTemp_Zone_Level_Details;
+                        zItem.ItemTemp_Zone_Mode = zoneItemSaved.ItemTemp_Zone_Mode;
+                        zItem.ItemTemp_Zone_SecurityLevel = zoneItemSaved.ItemTemp_Zone_SecurityLevel;
+                        zItem.ItemTemp_Zone_LastUpdate = zoneItemSaved.ItemTemp_Zone_LastUpdate;
+                        zItem._item.MapIconKey = zoneItemSaved._item.MapIconKey;
 
                     }
                 }
@@ -1256,11 +1256,11 @@ namespace WelvaZa.DataModel.MIPItems
         /// Same as AllignTempFieldsInItem but returns the raw items; an item that throws is logged
         /// and left out of the result instead of stopping the loop.
         /// </summary>
-        static public List<Item> AllignTempFieldsInItems(List<Item> zonerItemsReadFromMIP, List<ZoneItemClass> _zones)
+        static public List<Item> AllignTempFieldsInItems(List<Item> zoneItemsReadFromMIP, List<ZoneItemClass> _zones)
         {
             // reload from VMS
             List<Item> mipItems = new List<Item>();
-            foreach (Item _zoneItem in zonerItemsReadFromMIP)
+            foreach (Item _zoneItem in zoneItemsReadFromMIP)
             {
                 try
                 {
@@ -1271,16 +1271,16 @@ namespace WelvaZa.DataModel.MIPItems
                     // does not keep it out of mipItems.
                     if (_zones != null && _zoneItem != null)
                     {
-                        ZoneItemClass zitem = _zones.Where(x => x.VMS_ObjectID == _zoneItem.FQID.ObjectId).FirstOrDefault();
-                        if (zitem != null)
+                        ZoneItemClass zoneItemSaved = _zones.Where(x => x.VMS_ObjectID == _zoneItem.FQID.ObjectId).FirstOrDefault();
+                        if (zoneItemSaved != null)
                         {
-                            zItem.ItemTemp_Zone_State = zitem.ItemTemp_Zone_State;
-                            zItem.ItemTemp_Zone_Level = zitem.ItemTemp_Zone_Level;
-                            zItem.ItemTemp_Zone_Level_Details = zitem.ItemTemp_Zone_Level_Details;
-                            zItem.ItemTemp_Zone_Mode = zitem.ItemTemp_Zone_Mode;
-                            zItem.ItemTemp_Zone_SecurityLevel = zitem.ItemTemp_Zone_SecurityLevel;
-                            zItem.ItemTemp_Zone_LastUpdate = zitem.ItemTemp_Zone_LastUpdate;
-                            zItem._item.MapIconKey = zitem._item.MapIconKey;
+                            zItem.ItemTemp_Zone_State = zoneItemSaved.ItemTemp_Zone_State;
+                            zItem.ItemTemp_Zone_Level = zoneItemSaved.ItemTemp_Zone_Level;
+                            zItem.ItemTemp_Zone_Level_Details = zoneItemSaved.ItemTemp_Zone_Level_Details;
+                            zItem.ItemTemp_Zone_Mode = zoneItemSaved.ItemTemp_Zone_Mode;
+                            zItem.ItemTemp_Zone_SecurityLevel = zoneItemSaved.ItemTemp_Zone_SecurityLevel;
+                            zItem.ItemTemp_Zone_LastUpdate = zoneItemSaved.ItemTemp_Zone_LastUpdate;
+                            zItem._item.MapIconKey = zoneItemSaved._item.MapIconKey;
 
                         }
                     }
