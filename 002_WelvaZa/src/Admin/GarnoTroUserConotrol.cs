@@ -98,7 +98,7 @@ namespace WelvaZa.Admin
             if (_message_Background_Admin_Setting_CommunicationCommand.IsConnected)
             {
                 WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, String.Format("[Backgrount-GarnoTroPage] Communication Status: Connected"));
-                SendToBacground_Request_GetGarnoTroStatus();
+                SendToBackground_Request_GetGarnoTroStatus();
             }
             else
             {
@@ -113,7 +113,7 @@ namespace WelvaZa.Admin
         /// drops the message silently. Transmit exceptions are logged here and never reach the
         /// callers' catch blocks.
         /// </summary>
-        private static void SendToBackground_TransmitMessage(object response)
+        private static void SendToBackground_TransmitMessage(object request)
         {
             if (!AppSettings.ENABLE_MESSAGE_COMMUNICATION) return;
             // The flag check must stay ahead of any use of this static field. With the flag off,
@@ -123,7 +123,7 @@ namespace WelvaZa.Admin
             try
             {
                 _message_Background_Admin_Setting_CommunicationCommand.TransmitMessage(new VideoOS.Platform.Messaging.Message(Admin_Settings_CommunicationChannelClass.MessageId_Admin_GarnoTro_CommandLine,
-                                                                                             response), null, null, null);
+                                                                                             request), null, null, null);
             }
             catch (Exception ex)
             {
@@ -131,17 +131,17 @@ namespace WelvaZa.Admin
             }
         }
 
-        private void SendToBacground_Request_GetGarnoTroStatus()
+        private void SendToBackground_Request_GetGarnoTroStatus()
         {
             if (!AppSettings.ENABLE_MESSAGE_COMMUNICATION) return;
             try
             {
                 if (_message_Background_Admin_Setting_CommunicationCommand.IsConnected)
                 {
-                    var verifyObbevoSettings = new Admin_Settings_Request_GetGarnoTroStatus(GetManagementClientUserLogged());
+                    var request = new Admin_Settings_Request_GetGarnoTroStatus(GetManagementClientUserLogged());
                     WelvaZaDefinition.Log(LogType.Info, LogginLevel.Low, "[WelvaZaAdmin] [" +
-                        verifyObbevoSettings.UserLogged.UserName + "] Send Command GetGarnoTroStatus()");
-                    SendToBackground_TransmitMessage(verifyObbevoSettings);
+                        request.UserLogged.UserName + "] Send Command GetGarnoTroStatus()");
+                    SendToBackground_TransmitMessage(request);
                 }
                 else
                 {
@@ -159,15 +159,15 @@ namespace WelvaZa.Admin
         /// On disconnect or on a failure while building or sending, the page shows the
         /// EventServerDown state, which disables both buttons.
         /// </summary>
-        private void SendToBacground_Request_LoadTemplateProject()
+        private void SendToBackground_Request_LoadTemplateProject()
         {
             if (!AppSettings.ENABLE_MESSAGE_COMMUNICATION) return;
             if (_message_Background_Admin_Setting_CommunicationCommand.IsConnected)
             {
                 try
                 {
-                    var verifyObbevoSettings = new Admin_Settings_Request_LoadTemplateProject(GetManagementClientUserLogged());
-                    SendToBackground_TransmitMessage(verifyObbevoSettings);
+                    var request = new Admin_Settings_Request_LoadTemplateProject(GetManagementClientUserLogged());
+                    SendToBackground_TransmitMessage(request);
 
                 }
                 catch (Exception ex)
@@ -185,15 +185,15 @@ namespace WelvaZa.Admin
         /// <summary>
         /// The whole project is sent, and the reply's Project replaces the local one.
         /// </summary>
-        private void SendToBacground_Request_WriteProject(VelreRia.DataModel.Project.Project project)
+        private void SendToBackground_Request_WriteProject(VelreRia.DataModel.Project.Project project)
         {
             if (!AppSettings.ENABLE_MESSAGE_COMMUNICATION) return;
             if (_message_Background_Admin_Setting_CommunicationCommand.IsConnected)
             {
                 try
                 {
-                    var verifyObbevoSettings = new Admin_Setting_Request_WriteProject(GetManagementClientUserLogged(), project);
-                    SendToBackground_TransmitMessage(verifyObbevoSettings);
+                    var request = new Admin_Setting_Request_WriteProject(GetManagementClientUserLogged(), project);
+                    SendToBackground_TransmitMessage(request);
 
                 }
                 catch (Exception ex)
@@ -211,15 +211,15 @@ namespace WelvaZa.Admin
         /// <summary>
         /// The request carries only the logged user.
         /// </summary>
-        private void SendToBacground_Request_SaveRestartGarnoTro()
+        private void SendToBackground_Request_SaveRestartGarnoTro()
         {
             if (!AppSettings.ENABLE_MESSAGE_COMMUNICATION) return;
             if (_message_Background_Admin_Setting_CommunicationCommand.IsConnected)
             {
                 try
                 {
-                    var verifyObbevoSettings = new Admin_Setting_Request_SaveAndRestartGarnoTro(GetManagementClientUserLogged());
-                    SendToBackground_TransmitMessage(verifyObbevoSettings);
+                    var request = new Admin_Setting_Request_SaveAndRestartGarnoTro(GetManagementClientUserLogged());
+                    SendToBackground_TransmitMessage(request);
                 }
                 catch (Exception ex)
                 {
@@ -233,7 +233,7 @@ namespace WelvaZa.Admin
             }
         }
 
-        private void SendToBacground_Request_GetObbevoFieldConfiguration()
+        private void SendToBackground_Request_GetObbevoFieldConfiguration()
         {
             if (!AppSettings.ENABLE_MESSAGE_COMMUNICATION) return;
             if (_message_Background_Admin_Setting_CommunicationCommand.IsConnected)
@@ -241,8 +241,8 @@ namespace WelvaZa.Admin
                 try
                 {
 
-                    var verifyObbevoSettings = new Admin_Setting_Request_GetObbevoFieldConfiguration(GetManagementClientUserLogged());
-                    SendToBackground_TransmitMessage(verifyObbevoSettings);
+                    var request = new Admin_Setting_Request_GetObbevoFieldConfiguration(GetManagementClientUserLogged());
+                    SendToBackground_TransmitMessage(request);
                 }
                 catch (Exception ex)
                 {
@@ -357,7 +357,7 @@ namespace WelvaZa.Admin
                 // Both buttons stay disabled and the strip shows "Loading..." until a template or
                 // status reply enables them again.
                 UpdateServerInterface_Disabled();
-                SendToBacground_Request_LoadTemplateProject();
+                SendToBackground_Request_LoadTemplateProject();
             }
             catch (Exception ex)
             {
@@ -413,7 +413,7 @@ namespace WelvaZa.Admin
                     // SaveItem must precede the request. The restart request carries only the
                     // user, not the credentials.
                     SaveItem();
-                    SendToBacground_Request_SaveRestartGarnoTro();
+                    SendToBackground_Request_SaveRestartGarnoTro();
                     // The buttons stay disabled until the next status or template reply arrives.
                     UpdateServerInterface_Disabled();
                 }
@@ -439,7 +439,7 @@ namespace WelvaZa.Admin
                 {
                     // The response to this request is not handled on this page. The dialog above
                     // tells the user to refresh the platform view instead.
-                    SendToBacground_Request_GetObbevoFieldConfiguration();
+                    SendToBackground_Request_GetObbevoFieldConfiguration();
                 }
                 else
                 {
@@ -495,7 +495,7 @@ namespace WelvaZa.Admin
             UpdateUI_Button_Save_Enable(true);
             UpdateUI_Button_AlignOBBEVOConfiguration_Enable(true);
             UpdateUI_SetGarnoTroStatusStrip(response.GarnoTroStatus);
-            SendToBacground_Request_LoadTemplateProject();
+            SendToBackground_Request_LoadTemplateProject();
         }
 
 
@@ -521,7 +521,7 @@ namespace WelvaZa.Admin
             // "Loading..." shows at once. If the connection is down, the request call replaces it
             // with EventServerDown.
             UpdateUI_SetGarnoTroStatusStrip(eGarnoTroStatus.Loading);
-            SendToBacground_Request_GetGarnoTroStatus();
+            SendToBackground_Request_GetGarnoTroStatus();
         }
         private void dataGridView_Boards_CellClick(object sender, DataGridViewCellEventArgs e)
         {
@@ -552,7 +552,7 @@ namespace WelvaZa.Admin
                 if (dialogResult == DialogResult.OK)
                 {
                     var project = VelreRia.GarnoTroProject.GetProject();
-                    SendToBacground_Request_WriteProject(project);
+                    SendToBackground_Request_WriteProject(project);
                 }
             }
         }
@@ -671,7 +671,7 @@ namespace WelvaZa.Admin
             // rebuild ends.
             if (dgv_Boards.InvokeRequired)
             {
-                Delegate_UpdateUI_LoadBoardsd d = new Delegate_UpdateUI_LoadBoardsd(UpdateUI_LoadBoards);
+                Delegate_UpdateUI_LoadBoards d = new Delegate_UpdateUI_LoadBoards(UpdateUI_LoadBoards);
                 dgv_Boards.Invoke(d, new object[] { });
                 return;
             }
@@ -695,6 +695,6 @@ namespace WelvaZa.Admin
                 dgv_Boards.Rows.Add(new object[] { partnumber, name, customized });
             }
         }
-        private delegate void Delegate_UpdateUI_LoadBoardsd();
+        private delegate void Delegate_UpdateUI_LoadBoards();
     }
 }
