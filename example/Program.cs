@@ -1,4 +1,4 @@
-// The start: plays the VMS host's part in one process, with the stand-ins of stubs/. It loads the host
+// The example host: plays the VMS host's part in one process, with the stand-ins of stubs/. It loads the host
 // configuration, loads the plug-in, starts its item managers and its service, shows its management page on
 // request ("admin"), and on "trigger <objectId> <command>" does what the host's map does when that context-menu
 // command of that item is chosen. Runs until standard input closes or says "quit".

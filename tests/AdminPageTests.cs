@@ -22,7 +22,7 @@ using Message = VideoOS.Platform.Messaging.Message;
 namespace WelvaZa.Tests
 {
     /// <summary>
-    /// Management-client settings page and signal-map editor, against the background in the same process (the start's admin mode).
+    /// Management-client settings page and signal-map editor, against the background in the same process (the example host's admin mode).
     /// </summary>
     public class AdminPageTests
     {

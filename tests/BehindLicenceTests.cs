@@ -19,7 +19,7 @@ using Xunit;
 namespace WelvaZa.Tests
 {
     /// <summary>
-    /// The jobs behind the licence: discovery, signal processing, server state and the server page's requests. The
+    /// What runs behind the licence: discovery, signal processing, server state and the server page's requests. The
     /// licence stand-in always refuses, so each test begins behind the licence: it keeps the background from reading
     /// the licence again and, once the background has started, gives the system the state a licensed answer gives.
     /// </summary>

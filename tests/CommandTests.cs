@@ -16,7 +16,7 @@ using Xunit;
 namespace WelvaZa.Tests
 {
     /// <summary>
-    /// Commands job: map commands on a zone, a sector and a group of zones reach the controller; the side panel's
+    /// Commands: map commands on a zone, a sector and a group of zones reach the controller; the side panel's
     /// view switch is answered and the timer brings the view back to diagnostic.
     /// </summary>
     public class CommandTests : IDisposable

@@ -10,7 +10,7 @@ using WelvaZaHost;
 namespace WelvaZa.Tests
 {
     /// <summary>
-    /// Runs the plug-in as the start does (example's Host) on a copy of the start's sample configuration, with the
+    /// Runs the plug-in as the example host does (example's Host) on a copy of its sample configuration, with the
     /// device stand-in answering from the sample field (or from the field text a test gives).
     /// </summary>
     public sealed class PluginRun : IDisposable

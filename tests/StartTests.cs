@@ -11,7 +11,7 @@ using Xunit;
 namespace WelvaZa.Tests
 {
     /// <summary>
-    /// Plug-in load and background start, as the start runs them on its sample configuration.
+    /// Plug-in load and background start, as the example host runs them on its sample configuration.
     /// </summary>
     public class StartTests
     {

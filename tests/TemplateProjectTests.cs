@@ -10,7 +10,7 @@ using Xunit;
 namespace WelvaZa.Tests
 {
     /// <summary>
-    /// Template/project JSON job: the shipped template, the project file round trip and the signal-map rules.
+    /// Template/project JSON: the shipped template, the project file round trip and the signal-map rules.
     /// </summary>
     public class TemplateProjectTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace WelvaZa.Tests
 {
     /// <summary>
-    /// Controller jobs of VelreRia through the native stand-in (stubs/garnotro), on a small field file of their own.
+    /// Controller calls of VelreRia through the native stand-in (stubs/garnotro), on a small field file of their own.
     /// The native state is process-wide: every test leaves the controller closed.
     /// </summary>
     public class VelreRiaControllerTests : IDisposable

@@ -15,7 +15,7 @@ using Xunit;
 namespace WelvaZa.Tests
 {
     /// <summary>
-    /// Settings job: WelvaZa.dll.config beside the plug-in, the defaults of AppSettings, the log-level filter of
+    /// Settings: WelvaZa.dll.config beside the plug-in, the defaults of AppSettings, the log-level filter of
     /// WelvaZaDefinition.Log, and the id-list conversion.
     /// </summary>
     public class WelvaZaSettingsTests : IDisposable

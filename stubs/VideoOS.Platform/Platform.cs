@@ -187,7 +187,7 @@ namespace VideoOS.Platform
     }
 
     /// <summary>
-    /// The host's configuration of plug-in items, in memory. Loaded from one XML file by the start and written back
+    /// The host's configuration of plug-in items, in memory. Loaded from one XML file by the example host and written back
     /// to it on every save or delete. Readers get copies, as from a store.
     /// File format:
     ///   &lt;HostConfiguration&gt;
